@@ -1,0 +1,45 @@
+using System;
+
+[Serializable]
+public class Pin_UI : UnityEngine.MonoBehaviour
+{
+    public Pin_UI() {
+    }
+    UnityEngine.Vector3 DefaultPosition;
+    UnityEngine.GameObject PinCamera;
+    public bool RealTime = false;
+    public virtual void InitGame()
+    {
+        UnityEngine.GameObject closeUpCam;
+        closeUpCam = ((UnityEngine.GameObject)UnityEngine.GameObject.Find("Pin_CloseUpCam"));
+        PinCamera = ((UnityEngine.GameObject)closeUpCam);
+        return;
+    }
+
+    public virtual void ToggleMe()
+    {
+        // Flips only the renderer's visibility, so the object keeps updating while hidden.
+        if (((UnityEngine.Renderer)this.renderer).enabled)
+        {
+            ((UnityEngine.Renderer)this.renderer).enabled = false;
+        }
+        else
+        {
+            ((UnityEngine.Renderer)this.renderer).enabled = true;
+        }
+        return;
+    }
+
+    /// <summary>
+    /// Rendering in LateUpdate draws the close-up after every Update has moved objects this frame.
+    /// </summary>
+    public virtual void LateUpdate()
+    {
+        if (RealTime)
+        {
+            ((UnityEngine.Camera)((UnityEngine.GameObject)PinCamera).GetComponent("Camera")).Render();
+        }
+        return;
+    }
+
+}
