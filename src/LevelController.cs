@@ -1985,6 +1985,7 @@ public class LevelController : MonoBehaviour
                 Message("SPLIT");
                 SplitType.Text = text;
             }
+            SplitName = SplitType.Text;
             // A plain "Split" result sends the message but no split text.
             if (text != "Split")
             {

@@ -9,7 +9,7 @@ public class ParticleScaler : MonoBehaviour
     public TimedTrailRenderer TimedTrailEmitter;
     
     /// <summary>
-    /// Captured in Start, so later changes to the trail's time are not restored by ParticlesTurnOn.
+    /// Captured in Start, so later changes to the trail's time are not restored by ResetParticles.
     /// </summary>
     private float DefaultTrailTime;
     private float DefaultTrailLifeTime;
@@ -42,7 +42,7 @@ public class ParticleScaler : MonoBehaviour
     /// Scaling multiplies the current values, so repeated calls compound: two calls with 2 give
     /// four times the size.
     /// </summary>
-    public void ScaleParticleEmitter(float scale)
+    public void ScaleParticles(float scale)
     {
         if (!MeshEmitter)
             MeshEmitter = GetComponent("ParticleEmitter") as ParticleEmitter;
@@ -83,7 +83,7 @@ public class ParticleScaler : MonoBehaviour
         }
     }
 
-    public void ParticlesTurnOff()
+    public void TurnOffParticles()
     {
         if (!TimedTrailEmitter)
             TimedTrailEmitter = GetComponent("TimedTrailRenderer") as TimedTrailRenderer;
@@ -108,14 +108,14 @@ public class ParticleScaler : MonoBehaviour
             MeshEmitter.emit = false;
         }
         // Effects come back after 0.2 seconds; calling again inside that window queues a second
-        // ParticlesTurnOn.
-        Invoke("ParticlesTurnOn", 0.2f);
+        // ResetParticles.
+        Invoke("ResetParticles", 0.2f);
     }
 
     /// <summary>
-    /// Relies on references found in Awake or ParticlesTurnOff; it looks nothing up itself.
+    /// Relies on references found in Awake or TurnOffParticles; it looks nothing up itself.
     /// </summary>
-    public void ParticlesTurnOn()
+    public void ResetParticles()
     {
         if (TrailEmitter)
         {

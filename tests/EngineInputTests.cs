@@ -95,11 +95,11 @@ public class EngineInputTests : WorldTest
         trail.time = 3;
         World.Build(() => ball.AddComponent<ParticleScaler>().ScaleMesh = true);
         World.Step();
-        ball.BroadcastMessage("ScaleParticleEmitter", 0.5f);
+        ball.BroadcastMessage("ScaleParticles", 0.5f);
         Assert.Equal(1, emitter.minSize);
         Assert.Equal(2, emitter.maxSize);
         Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), ball.transform.localScale);
-        ball.BroadcastMessage("ParticlesTurnOff");
+        ball.BroadcastMessage("TurnOffParticles");
         Assert.False(emitter.emit || trail.enabled);
         World.Run(0.1f);
         Assert.False(emitter.emit);
