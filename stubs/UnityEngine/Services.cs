@@ -59,13 +59,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static event Action<string> logged;
-        public static void Log(object message)
-        {
-            var line = message?.ToString() ?? "Null";
-            Console.WriteLine(line);
-            logged?.Invoke(line);
-        }
+        public static void Log(object message) => Console.WriteLine(message?.ToString() ?? "Null");
         public static void LogError(object message) => Log("Error: " + message);
         public static void LogException(Exception e) => Log("Exception: " + e);
     }
