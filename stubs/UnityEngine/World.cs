@@ -106,7 +106,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb && !mb.awoken && !mb.destroyed)
             {
                 mb.awoken = true;
-                Call(mb, "Awake", null, false);
+                Call(mb, "Awake", null);
             }
         }
 
@@ -128,7 +128,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a method by name, with the argument when it takes one; an IEnumerator runs as a coroutine.</summary>
-        internal static bool Call(MonoBehaviour mb, string name, object arg, bool withArg = true)
+        internal static bool Call(MonoBehaviour mb, string name, object arg)
         {
             var m = Method(mb.GetType(), name);
             if (m == null) return false;
@@ -202,25 +202,25 @@ namespace UnityEngine
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
             {
                 Time.fixedTime += Time.fixedDeltaTime;
-                foreach (var mb in Live()) Call(mb, "FixedUpdate", null, false);
+                foreach (var mb in Live()) Call(mb, "FixedUpdate", null);
                 Physics.Simulate(Time.fixedDeltaTime);
             }
             foreach (var mb in Live())
-                if (!mb.started && mb.enabled && Alive(mb)) { mb.started = true; Call(mb, "Start", null, false); }
-            foreach (var mb in Live()) if (mb.started) Call(mb, "Update", null, false);
+                if (!mb.started && mb.enabled && Alive(mb)) { mb.started = true; Call(mb, "Start", null); }
+            foreach (var mb in Live()) if (mb.started) Call(mb, "Update", null);
             foreach (var inv in invokes.Where(i => i.time <= Time.time).OrderBy(i => i.time).ToList())
             {
                 if (!Alive(inv.mb)) { invokes.Remove(inv); continue; }
                 if (!inv.mb.go.active) continue;
                 invokes.Remove(inv);
-                Call(inv.mb, inv.name, null, false);
+                Call(inv.mb, inv.name, null);
             }
             foreach (var co in coroutines.ToList())
             {
                 if (!Alive(co.owner)) { coroutines.Remove(co); continue; }
                 if (co.owner.go.active && coroutines.Contains(co) && Ready(co.waitingFor)) Advance(co);
             }
-            foreach (var mb in Live()) if (mb.started) Call(mb, "LateUpdate", null, false);
+            foreach (var mb in Live()) if (mb.started) Call(mb, "LateUpdate", null);
             Camera.Track();
             EndOfFrame();
         }
@@ -285,7 +285,7 @@ namespace UnityEngine
             else if (obj is Component c && !(c is Transform))
             {
                 c.destroyed = true;
-                if (c is MonoBehaviour mb && mb.awoken) Call(mb, "OnDestroy", null, false);
+                if (c is MonoBehaviour mb && mb.awoken) Call(mb, "OnDestroy", null);
                 c.go.components.Remove(c);
             }
             else obj.destroyed = true;
