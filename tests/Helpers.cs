@@ -28,4 +28,14 @@ public abstract class WorldTest
         Input.SetPointer(cam.WorldToScreenPoint(world), down);
         World.Step();
     }
+
+    /// <summary>What the game logs while the action runs.</summary>
+    protected static string Log(Action action)
+    {
+        var old = Console.Out;
+        var w = new System.IO.StringWriter();
+        Console.SetOut(w);
+        try { action(); } finally { Console.SetOut(old); }
+        return w.ToString();
+    }
 }
