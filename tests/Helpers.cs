@@ -39,3 +39,27 @@ public abstract class WorldTest
         return w.ToString();
     }
 }
+
+/// <summary>Starts each test from the host's scenes, as the player starts the game.</summary>
+public abstract class GameTest : WorldTest
+{
+    protected GameTest() { Scenes.Register(); }
+
+    protected static void Play(params string[] lines) { foreach (var line in lines) Host.Do(line); }
+
+    /// <summary>What the menu stores before Bowl, then the Game scene up to the first ball held.</summary>
+    protected static LevelController StartGame(string ball = "BowlingBall_1", int players = 1, string lane = "01_Classic_Lane")
+    {
+        var holder = new GameObject("Data") { active = false };
+        holder.AddComponent<BallSelection>().ParseData(((TextAsset)Resources.Load("BowlingBalls", typeof(TextAsset))).text);
+        PlayerPrefs.SetInt("NumberPlayers", players);
+        for (int i = 1; i <= players; i++) { PlayerPrefs.SetString("Player" + i + "Name", "P" + i); PlayerPrefs.SetString("Player" + i + "Ball", ball); }
+        PlayerPrefs.SetString("SelectedLevel", lane);
+        PlayerPrefs.SetInt("SOUND", 1);
+        Play("load Game", "wait 5");
+        return GameObject.Find("LevelController").GetComponent<LevelController>();
+    }
+
+    protected static GameObject Ball => GameObject.Find("BowlingBall");
+    protected const string Throw = "swipe 512 260 512 740 0.2";
+}
