@@ -61,7 +61,6 @@ public static class Host
                     Console.WriteLine("  " + t.name + ": " + t.Text);
                 break;
             case "prefs": foreach (var p in PlayerPrefs.Dump()) Console.WriteLine("  " + p); break;
-            case "where": Console.WriteLine("  " + Camera.main.WorldToScreenPoint(GameObject.Find(w[1]).transform.position) + GameObject.Find(w[1]).transform.position + GameObject.Find(w[1]).rigidbody?.velocity); break;
             default: Console.WriteLine("unknown input: " + line); break;
         }
     }

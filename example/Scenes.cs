@@ -239,5 +239,61 @@ public static class Scenes
 
     public static void Menu()
     {
+        var menuCam = Obj("GUI_Camera", null, 0, 0, -1000);
+        menuCam.tag = "MainCamera";
+        menuCam.AddComponent<Camera>();
+        var system = Obj("Menu System");
+        system.AddComponent<UIPanelManager>();
+        foreach (var p in new[] { "Main_Menu", "Options_Panel", "Confirm_NoGP", "Achievements_Panel", "Stats_Panel", "Settings_Panel" })
+            Obj(p, system).AddComponent<UIPanel>();
+        var options = system.transform.Find("Options_Panel").gameObject;
+        Obj("LevelSelectPanel", options);
+        Add<SpriteText>("LevelCost_Text", options);
+        Shown("NextLevelButtonBtn", options, 300); Shown("PrevLevelButtonBtn", options, -300);
+        Obj("LevelIndicators", options, 0, -150);
+        Shown("BowlBtn", options); Shown("UnlockBtn", options);
+        Add<SpriteText>("GoldpinTotal_Text", options);
+        for (int i = 1; i <= 4; i++)
+        {
+            Shown(i + "PlayerEdit", options, -300 + 150 * i, 100);
+            Shown(i + "UP_Ball", options, -300 + 150 * i, 150);
+            if (i > 1) Shown("RemovePlayer" + i + "Btn", options, -250 + 150 * i, 120);
+        }
+        var shop = Obj("BallSelect_Panel", system);
+        shop.AddComponent<UIPanel>();
+        Obj("BallIndicators", shop);
+        Obj("PageIndicators", shop, 0, -150);
+        Shown("SelectBtn", shop); Shown("UnlockBtn", shop);
+        var bs = shop.AddComponent<BallSelection>();
+        bs.PageIndicatorRef = Shown("PageIndicatorRef", null, 5000);
+        bs.PageIndicatorRef.AddComponent<UIStateToggleBtn>();
+        bs.PageIndicatorRef.AddComponent<IndSelectPage>();
+        bs.SpeedStars = Enumerable.Range(1, 5).Select(i => Add<UIStateToggleBtn>("SpeedStar" + i, shop)).ToArray();
+        bs.SpinStars = Enumerable.Range(1, 5).Select(i => Add<UIStateToggleBtn>("SpinStar" + i, shop)).ToArray();
+        bs.PlayerNameText = Add<DynamicFontSizeSpriteText>("PlayerNameText", shop);
+        bs.BallPages = Obj("BallPages", shop);
+        Fill(bs, shop);
+
+        var mm = system.AddComponent<Main_Menu>();
+        mm.LevelIndicatorRef = Shown("LevelIndicatorRef", null, 5000);
+        mm.LevelIndicatorRef.AddComponent<UIStateToggleBtn>();
+        mm.LevelIndicatorRef.AddComponent<IndSelectLevel>();
+        foreach (var f in typeof(Main_Menu).GetFields().Where(f => f.FieldType == typeof(DynamicFontSizeSpriteText)))
+            f.SetValue(mm, Add<DynamicFontSizeSpriteText>(f.Name, options));
+        Fill(mm, system.transform.Find("Main_Menu").gameObject);
+        mm.GPBtn.AddComponent<BoxCollider>();
+
+        var ach = system.AddComponent<Achievements>();
+        Fill(ach, system);
+        var settings = Obj("Settings", system.transform.Find("Settings_Panel").gameObject).AddComponent<ToggleSettings>();
+        Fill(settings, settings.gameObject);
+        var sounds = Obj("Sounds", system);
+        sounds.tag = "GUI";
+        foreach (var snd in new[] { "Click", "Button", "IntroSong" })
+        {
+            var g = Obj(snd, sounds);
+            g.AddComponent<AudioSource>().clip = new AudioClip(snd, snd == "IntroSong" ? 30 : 1);
+            g.AddComponent<TriggerState>();
+        }
     }
 }
