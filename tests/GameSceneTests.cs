@@ -1,0 +1,71 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GameSceneTests : GameTest
+{
+    static string Text(string path) => GameObject.Find(path).GetComponent<SpriteText>().Text;
+
+    static void Bowl(string key = null)
+    {
+        if (key != null) Play("key " + key);
+        Play(Throw, "wait 16");
+    }
+
+    [Fact]
+    public void GameStartsWithTheIntroOrWithTheTutorialQuestion()
+    {
+        var lc = StartGame();
+        Assert.Equal("Hold", lc.getState());
+        Assert.True(Ball && Ball.transform.parent.name == "Player");
+
+        World.Reset(); Scenes.Register();
+        PlayerPrefs.SetInt("TUTORIAL", 1);
+        lc = StartGame();
+        Assert.Equal(("InitGame", "Confirm_Tutorial", 0f), (lc.getState(), lc.PanelMgr.CurrentPanel.name, Time.timeScale));
+        Assert.True(Ball == null);
+    }
+
+    [Fact]
+    public void ASwipeThrowsTheBallAndAReleaseOnTheLaneSetsItBack()
+    {
+        var lc = StartGame();
+        Vector3 start = Ball.transform.position;
+        Play("down 512 260", "move 530 280", "move 540 290", "up 540 290", "wait 1");
+        Assert.Equal("Hold", lc.getState());
+        Assert.Equal(start.z, Ball.transform.position.z, 1);
+        Play(Throw, "wait 0.5");
+        Assert.Equal("Rolling", lc.getState());
+        Assert.True(Ball.transform.position.z < start.z - 200);
+    }
+
+    [Fact]
+    public void APerfectGameThroughTheTestKeysEndsAt300WithTheGameOverJobs()
+    {
+        var lc = StartGame();
+        string log = Log(() => { for (int i = 0; i < 12; i++) Bowl("D"); });
+        Assert.Equal("GameOver", lc.getState());
+        Assert.Equal("300", Text("Player1_Scorecard/ScoreFrame_10"));
+        Assert.Equal("X", Text("Player1_Scorecard/ScoreFrame_10/Set_3"));
+        Assert.Contains("High score 300 for lane_01_Classic_Lane", log);
+        Assert.Equal((300, 1), (PlayerPrefs.GetInt("stHighScore"), PlayerPrefs.GetInt("game_score_300")));
+        Assert.True(PlayerPrefs.GetInt("skPinsEarned") > 0);
+    }
+
+    [Fact]
+    public void OpenFramesSparesAndSplitsAreScoredAndTheTurnPassesBetweenTwoPlayers()
+    {
+        var lc = StartGame(players: 2);
+        Bowl("S");
+        Assert.Equal("7-10 Split", lc.SplitType.Text);
+        Bowl("D");
+        Assert.Equal("/", Text("Score_Panel/ScoreFrame_1/Set_2"));
+        Assert.Equal(2, PlayerPrefs.GetInt("CurrentPlayer"));
+        Bowl("A");
+        Bowl();
+        Assert.Equal("9", Text("Score_Panel/ScoreFrame_1"));
+        Assert.Equal(1, PlayerPrefs.GetInt("CurrentPlayer"));
+        Bowl(); Bowl();
+        Assert.Equal(("10", "10"), (Text("Score_Panel/ScoreFrame_1"), Text("Score_Panel/ScoreFrame_2")));
+    }
+}
