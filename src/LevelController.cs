@@ -1091,12 +1091,6 @@ public class LevelController : MonoBehaviour
         }
         SpriteText goldPinText = ((SpriteText)scoreCard.transform.Find("GoldPinTotal").GetComponent("SpriteText"));
         goldPinText.Text = RuntimeServices.op_Addition(PlayerData[CurrentPlayer].GoldenPins, string.Empty);
-        int earned = PlayerData[CurrentPlayer].GoldenPins;
-        if (PlayerPrefs.HasKey("skPinsEarned"))
-        {
-            earned += PlayerPrefs.GetInt("skPinsEarned");
-        }
-        PlayerPrefs.SetInt("skPinsEarned", earned);
     }
 
     public virtual void initPlayerData(int pos, string playerName)

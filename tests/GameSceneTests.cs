@@ -49,7 +49,8 @@ public class GameSceneTests : GameTest
         Assert.Equal("X", Text("Player1_Scorecard/ScoreFrame_10/Set_3"));
         Assert.Contains("High score 300 for lane_01_Classic_Lane", log);
         Assert.Equal((300, 1), (PlayerPrefs.GetInt("stHighScore"), PlayerPrefs.GetInt("game_score_300")));
-        Assert.True(PlayerPrefs.GetInt("skPinsEarned") > 0);
+        Assert.Equal(Text("Player1_Scorecard/GoldPinTotal"), PlayerPrefs.GetInt("skPinsEarned") + "");
+        Assert.NotEqual("0", Text("Player1_Scorecard/GoldPinTotal"));
     }
 
     [Fact]
