@@ -69,4 +69,31 @@ public class GameSceneTests : GameTest
         Bowl(); Bowl();
         Assert.Equal(("10", "10"), (Text("Score_Panel/ScoreFrame_1"), Text("Score_Panel/ScoreFrame_2")));
     }
+
+    [Fact]
+    public void AGoldenPinOnAStrikeEarns10TimesTheSpinMultiplier()
+    {
+        foreach (var (spin, pins) in new[] { (0f, "10"), (1f, "30") })
+        {
+            World.Reset(); Scenes.Register();
+            var lc = StartGame();
+            Play("key D", Throw);
+            Ball.GetComponent<BallController>().spinBall(spin);
+            Play("wait 16");
+            Assert.Equal(pins, lc.GPTotalText.Text);
+        }
+    }
+
+    [Fact]
+    public void TheReplayPlaysAndATapSkipsToTheNextFrame()
+    {
+        var lc = StartGame();
+        Play("key D", Throw);
+        for (int i = 0; i < 20 && lc.getState() != "Replay"; i++) Play("wait 0.5");
+        Assert.Equal("Replay", lc.getState());
+        Assert.True(GameObject.Find("Replay1").transform.Find("Camera").camera.enabled);
+        Play("down 100 600", "up 100 600", "wait 1.5");
+        Assert.Equal("Hold", lc.getState());
+        Assert.Equal(1, lc.GetCurrentFrame());
+    }
 }
