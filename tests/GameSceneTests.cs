@@ -96,4 +96,26 @@ public class GameSceneTests : GameTest
         Assert.Equal("Hold", lc.getState());
         Assert.Equal(1, lc.GetCurrentFrame());
     }
+
+    [Fact]
+    public void WithTheTutorialEachNewBallShowsTheNextHintAndSkipTurnsThemOff()
+    {
+        PlayerPrefs.SetInt("TUTORIAL", 1);
+        var lc = StartGame();
+        Play("press LevelController ShowTut", "wait 5");
+        Assert.Equal("Hold", lc.getState());
+        var text = GameObject.Find("Tutorial").GetComponent<Tutorial>().TutText;
+        Assert.True(text.gameObject.active);
+        Assert.StartsWith("Grab the ball", text.Text);
+        Bowl();
+        Assert.True(text.gameObject.active);
+        Assert.StartsWith("Slide left and right", text.Text);
+
+        World.Reset(); Scenes.Register();
+        PlayerPrefs.SetInt("TUTORIAL", 1);
+        lc = StartGame();
+        Play("press LevelController SkipTut", "wait 5");
+        Assert.Equal(("Hold", 0), (lc.getState(), PlayerPrefs.GetInt("TUTORIAL")));
+        Assert.False(GameObject.Find("Tutorial").GetComponent<Tutorial>().TutText.gameObject.active);
+    }
 }
