@@ -5,8 +5,7 @@ public class BallAndCameraTests : GameTest
 {
     float ThrowSpeed(string ball, string swipe)
     {
-        World.Reset();
-        Scenes.Register();
+        Restart();
         StartGame(ball);
         Play(swipe);
         return -Ball.rigidbody.velocity.z;
@@ -34,7 +33,7 @@ public class BallAndCameraTests : GameTest
         Play("wait 0.6");
         Assert.Equal("3x", lc.GPMultiText.Text);
 
-        World.Reset(); Scenes.Register();
+        Restart();
         lc = StartGame();
         Play(Throw);
         Ball.GetComponent<BallController>().spinBall(-0.3f);
@@ -42,7 +41,7 @@ public class BallAndCameraTests : GameTest
         Assert.True(Ball.rigidbody.velocity.x > 0);
         Assert.Equal(-0.9f, lc.SpinMeter.transform.localScale.x);
 
-        World.Reset(); Scenes.Register();
+        Restart();
         lc = StartGame();
         Play(Throw, "wait 1.2");
         Assert.Equal(0, Ball.rigidbody.velocity.x);
@@ -58,7 +57,7 @@ public class BallAndCameraTests : GameTest
         Play("wait 0.1");
         Assert.Equal("Gutterball", lc.getState());
 
-        World.Reset(); Scenes.Register();
+        Restart();
         lc = StartGame();
         Play(Throw, "wait 0.2");
         Ball.GetComponent<BallController>().IgnoreCollider = true;
@@ -66,7 +65,7 @@ public class BallAndCameraTests : GameTest
         Play("wait 12");
         Assert.Equal("Rolling", lc.getState());
 
-        World.Reset(); Scenes.Register();
+        Restart();
         lc = StartGame();
         Play(Throw, "wait 12");
         Assert.Equal("Hold", lc.getState());

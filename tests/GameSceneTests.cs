@@ -19,7 +19,7 @@ public class GameSceneTests : GameTest
         Assert.Equal("Hold", lc.getState());
         Assert.True(Ball && Ball.transform.parent.name == "Player");
 
-        World.Reset(); Scenes.Register();
+        Restart();
         PlayerPrefs.SetInt("TUTORIAL", 1);
         lc = StartGame();
         Assert.Equal(("InitGame", "Confirm_Tutorial", 0f), (lc.getState(), lc.PanelMgr.CurrentPanel.name, Time.timeScale));
@@ -75,7 +75,7 @@ public class GameSceneTests : GameTest
     {
         foreach (var (spin, pins) in new[] { (0f, "10"), (1f, "30") })
         {
-            World.Reset(); Scenes.Register();
+            Restart();
             var lc = StartGame();
             Play("key D", Throw);
             Ball.GetComponent<BallController>().spinBall(spin);
@@ -111,7 +111,7 @@ public class GameSceneTests : GameTest
         Assert.True(text.gameObject.active);
         Assert.StartsWith("Slide left and right", text.Text);
 
-        World.Reset(); Scenes.Register();
+        Restart();
         PlayerPrefs.SetInt("TUTORIAL", 1);
         lc = StartGame();
         Play("press LevelController SkipTut", "wait 5");

@@ -45,6 +45,9 @@ public abstract class GameTest : WorldTest
 {
     protected GameTest() { Scenes.Register(); }
 
+    /// <summary>An empty world and empty prefs again, with the host's scenes, for a second game in one test.</summary>
+    protected static void Restart() { World.Reset(); Scenes.Register(); }
+
     protected static void Play(params string[] lines) { foreach (var line in lines) Host.Do(line); }
 
     /// <summary>What the menu stores before Bowl, then the Game scene up to the first ball held.</summary>
