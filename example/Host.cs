@@ -49,7 +49,7 @@ public static class Host
                 break;
             case "key": Input.PressKey(Enum.Parse<KeyCode>(w[1])); World.Step(); break;
             case "press":
-                var target = GameObject.Find(w[1]);
+                var target = GameObject.Find(w[1]) ?? GameObject.Find(w[1].Replace('_', ' '));
                 if (target) target.SendMessage(w[2], w.Length > 3 ? w[3] : null, SendMessageOptions.DontRequireReceiver);
                 else Console.WriteLine("no object " + w[1]);
                 World.Step();

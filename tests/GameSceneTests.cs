@@ -6,10 +6,14 @@ public class GameSceneTests : GameTest
 {
     static string Text(string path) => GameObject.Find(path).GetComponent<SpriteText>().Text;
 
+    static LevelController Game => GameObject.Find("LevelController").GetComponent<LevelController>();
+
+    /// <summary>One ball, then play on until the next ball is held or the game is over.</summary>
     static void Bowl(string key = null)
     {
         if (key != null) Play("key " + key);
-        Play(Throw, "wait 16");
+        Play(Throw);
+        for (int i = 0; i < 40 && (i == 0 || Game.getState() != "Hold" && Game.getState() != "GameOver"); i++) Play("wait 0.5");
     }
 
     [Fact]
@@ -40,17 +44,28 @@ public class GameSceneTests : GameTest
     }
 
     [Fact]
-    public void APerfectGameThroughTheTestKeysEndsAt300WithTheGameOverJobs()
+    public void TwoPlayersPlayAGameToItsEndAndTheWinnerIsRankedFirst()
     {
-        var lc = StartGame();
-        string log = Log(() => { for (int i = 0; i < 12; i++) Bowl("D"); });
+        var lc = StartGame(players: 2);
+        string log = Log(() =>
+        {
+            for (int frame = 1; frame <= 10; frame++) { Bowl("A"); Bowl(); Bowl("D"); }
+            Bowl("D"); Bowl("D");
+        });
         Assert.Equal("GameOver", lc.getState());
-        Assert.Equal("300", Text("Player1_Scorecard/ScoreFrame_10"));
-        Assert.Equal("X", Text("Player1_Scorecard/ScoreFrame_10/Set_3"));
+        Assert.Equal(("90", "300"), (Text("Player1_Scorecard/ScoreFrame_10"), Text("Player2_Scorecard/ScoreFrame_10")));
+        Assert.Equal("X", Text("Player2_Scorecard/ScoreFrame_10/Set_3"));
+        Assert.Equal(("Score: 300", "P2"), (lc.EndGameScore.Text, lc.EndGameName.Text));
         Assert.Contains("High score 300 for lane_01_Classic_Lane", log);
-        Assert.Equal((300, 1), (PlayerPrefs.GetInt("stHighScore"), PlayerPrefs.GetInt("game_score_300")));
-        Assert.Equal(Text("Player1_Scorecard/GoldPinTotal"), PlayerPrefs.GetInt("skPinsEarned") + "");
-        Assert.NotEqual("0", Text("Player1_Scorecard/GoldPinTotal"));
+        Assert.Equal((300, 1, 1), (PlayerPrefs.GetInt("stHighScore"), PlayerPrefs.GetInt("stTotalGamesPlayed"), PlayerPrefs.GetInt("game_score_300")));
+        int pins = int.Parse(Text("Player1_Scorecard/GoldPinTotal")) + int.Parse(Text("Player2_Scorecard/GoldPinTotal"));
+        Assert.Equal(pins, PlayerPrefs.GetInt("skPinsEarned"));
+        Assert.NotEqual(0, pins);
+
+        Play("press LevelController FinalGameOver", "wait 3");
+        Assert.Equal("GameOver_Panel", lc.PanelMgr.CurrentPanel.name);
+        Assert.Equal(new Vector3(0, 160, 0), GameObject.Find("Player2_Scorecard").transform.localPosition);
+        Assert.Equal(new Vector3(0, 100, -10), GameObject.Find("Player1_Scorecard").transform.localPosition);
     }
 
     [Fact]
@@ -117,5 +132,18 @@ public class GameSceneTests : GameTest
         Play("press LevelController SkipTut", "wait 5");
         Assert.Equal(("Hold", 0), (lc.getState(), PlayerPrefs.GetInt("TUTORIAL")));
         Assert.False(GameObject.Find("Tutorial").GetComponent<Tutorial>().TutText.gameObject.active);
+    }
+
+    [Fact]
+    public void AFirstStrikeInPlayUnlocksItsAchievementAndItsBadgeSlidesInAndOut()
+    {
+        Play("load Menu", "wait 1");
+        var lc = StartGame();
+        Play("key D", Throw, "wait 6");
+        var badge = lc.AchievementMgr;
+        Assert.Equal(("Bowl your first strike", 100f), (badge.BadgeText.Text, badge.Badge.transform.position.y));
+        Assert.Equal((1, 0), (PlayerPrefs.GetInt("gb_strike_1"), PlayerPrefs.GetInt("gb_10_strikes")));
+        Play("wait 6");
+        Assert.Equal(150f, badge.Badge.transform.position.y);
     }
 }
