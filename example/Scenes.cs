@@ -82,6 +82,28 @@ public static class Scenes
         }
     }
 
+    /// <summary>The ball shop, a panel of the given panel manager, in the menu and in the game's pause menu.</summary>
+    static BallSelection Shop(GameObject panels)
+    {
+        var shop = Obj("BallSelect_Panel", panels);
+        shop.AddComponent<UIPanel>();
+        Obj("BallIndicators", shop);
+        Obj("PageIndicators", shop, 0, -150);
+        Shown("SelectBtn", shop); Shown("UnlockBtn", shop);
+        var bs = shop.AddComponent<BallSelection>();
+        bs.PageIndicatorRef = Shown("PageIndicatorRef", null, 5000);
+        bs.PageIndicatorRef.AddComponent<UIStateToggleBtn>();
+        bs.PageIndicatorRef.AddComponent<IndSelectPage>();
+        bs.BallIconRef = Shown("BallIconRef", null, 5000);
+        bs.BallIconRef.AddComponent<ba>();
+        bs.SpeedStars = Enumerable.Range(1, 5).Select(i => Add<UIStateToggleBtn>("SpeedStar" + i, shop)).ToArray();
+        bs.SpinStars = Enumerable.Range(1, 5).Select(i => Add<UIStateToggleBtn>("SpinStar" + i, shop)).ToArray();
+        bs.PlayerNameText = Add<DynamicFontSizeSpriteText>("PlayerNameText", shop);
+        bs.BallPages = Obj("BallPages", shop);
+        Fill(bs, shop);
+        return bs;
+    }
+
     // ---- prefabs ----
 
     public static GameObject Ball(string key)
@@ -120,10 +142,10 @@ public static class Scenes
         lc.PowerUpMgr = powerPanel.AddComponent<PowerBallMgr>();
         lc.PowerUpMgr.LevelControl = lc;
         Fill(lc.PowerUpMgr, powerPanel);
-        var shop = Obj("BallSelect_Panel", options);
-        shop.AddComponent<UIPanel>();
-        lc.BallSelectionMgr = shop.AddComponent<BallSelection>();
-        shop.active = false;
+        lc.GoldpinTotal = Add<SpriteText>("GoldpinTotal_Text", options);
+        Obj("GUI_Camera", null, 0, 0, -1000).AddComponent<Camera>();
+        lc.BallSelectionMgr = Shop(options);
+        lc.BallSelectionMgr.LevelControl = lc;
 
         lc.AchievementMgr = Obj("Achievements", lcObj).AddComponent<Achievements>();
         Fill(lc.AchievementMgr, lc.AchievementMgr.gameObject);
@@ -259,20 +281,7 @@ public static class Scenes
             Shown(i + "UP_Ball", options, -300 + 150 * i, 150);
             if (i > 1) Shown("RemovePlayer" + i + "Btn", options, -250 + 150 * i, 120);
         }
-        var shop = Obj("BallSelect_Panel", system);
-        shop.AddComponent<UIPanel>();
-        Obj("BallIndicators", shop);
-        Obj("PageIndicators", shop, 0, -150);
-        Shown("SelectBtn", shop); Shown("UnlockBtn", shop);
-        var bs = shop.AddComponent<BallSelection>();
-        bs.PageIndicatorRef = Shown("PageIndicatorRef", null, 5000);
-        bs.PageIndicatorRef.AddComponent<UIStateToggleBtn>();
-        bs.PageIndicatorRef.AddComponent<IndSelectPage>();
-        bs.SpeedStars = Enumerable.Range(1, 5).Select(i => Add<UIStateToggleBtn>("SpeedStar" + i, shop)).ToArray();
-        bs.SpinStars = Enumerable.Range(1, 5).Select(i => Add<UIStateToggleBtn>("SpinStar" + i, shop)).ToArray();
-        bs.PlayerNameText = Add<DynamicFontSizeSpriteText>("PlayerNameText", shop);
-        bs.BallPages = Obj("BallPages", shop);
-        Fill(bs, shop);
+        Shop(system);
 
         var mm = system.AddComponent<Main_Menu>();
         mm.LevelIndicatorRef = Shown("LevelIndicatorRef", null, 5000);
