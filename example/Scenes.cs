@@ -63,6 +63,7 @@ public static class Scenes
             if (f.GetValue(c) is UnityEngine.Object o && o) continue;
             if (f.GetValue(c) is Array a && a.Length > 0) continue;
             if (f.FieldType == typeof(Material)) f.SetValue(c, new Material((Shader)null));
+            else if (f.FieldType == typeof(AudioClip)) f.SetValue(c, new AudioClip(f.Name, 1));
             else if (f.FieldType == typeof(GameObject)) f.SetValue(c, Shown(f.Name, parent));
             else if (f.FieldType == typeof(GameObject[]))
                 f.SetValue(c, Enumerable.Range(1, arrayLength).Select(i => { var g = Shown(f.Name + i, parent); g.AddComponent<Animation>(); return g; }).ToArray());
@@ -90,6 +91,7 @@ public static class Scenes
         Obj("BallIndicators", shop);
         Obj("PageIndicators", shop, 0, -150);
         Shown("SelectBtn", shop); Shown("UnlockBtn", shop);
+        shop.AddComponent<AudioSource>();
         var bs = shop.AddComponent<BallSelection>();
         bs.PageIndicatorRef = Shown("PageIndicatorRef", null, 5000);
         bs.PageIndicatorRef.AddComponent<UIStateToggleBtn>();
@@ -143,7 +145,7 @@ public static class Scenes
         lc.PowerUpMgr.LevelControl = lc;
         Fill(lc.PowerUpMgr, powerPanel);
         lc.GoldpinTotal = Add<SpriteText>("GoldpinTotal_Text", options);
-        Obj("GUI_Camera", null, 0, 0, -1000).AddComponent<Camera>();
+        Obj("GUI_Camera", null, 0, 0, -300).AddComponent<Camera>();
         lc.BallSelectionMgr = Shop(options);
         lc.BallSelectionMgr.LevelControl = lc;
 
@@ -261,7 +263,8 @@ public static class Scenes
 
     public static void Menu()
     {
-        var menuCam = Obj("GUI_Camera", null, 0, 0, -1000);
+        // The GUI camera is near enough for a drag on the shop's ball (RotateDrag casts 500 units).
+        var menuCam = Obj("GUI_Camera", null, 0, 0, -300);
         menuCam.tag = "MainCamera";
         menuCam.AddComponent<Camera>();
         var system = Obj("Menu System");
@@ -283,6 +286,7 @@ public static class Scenes
         }
         Shop(system);
 
+        system.AddComponent<AudioSource>();
         var mm = system.AddComponent<Main_Menu>();
         mm.LevelIndicatorRef = Shown("LevelIndicatorRef", null, 5000);
         mm.LevelIndicatorRef.AddComponent<UIStateToggleBtn>();

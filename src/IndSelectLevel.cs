@@ -11,12 +11,16 @@ public class IndSelectLevel : MonoBehaviour
 	public static List<UIStateToggleBtn> LevelInd = new List<UIStateToggleBtn>();
 	public int LevelIndex;
 
-	/// <summary>Lights the dot of the lane stored in CurrentSelectedLevel and dims the rest.</summary>
+	/// <summary>
+	/// Lights the dot of the lane stored in CurrentSelectedLevel and dims the rest. Dots of an
+	/// earlier menu are gone and not counted.
+	/// </summary>
 	public virtual void UpdateSelection()
 	{
 		int selected = PlayerPrefs.GetInt("CurrentSelectedLevel");
-		for (int i = 0; i < LevelInd.Count; i++)
-			if (LevelInd[i])
-				LevelInd[i].SetToggleState(i == selected ? 0 : 1);
+		int i = 0;
+		foreach (UIStateToggleBtn ind in LevelInd)
+			if (ind)
+				ind.SetToggleState(i++ == selected ? 0 : 1);
 	}
 }

@@ -30,6 +30,8 @@ namespace UnityEngine
         /// <summary>Empties the scene, the builders, time, input and prefs (prefs then load from the named file).</summary>
         public static void Reset(string prefsFile = null)
         {
+            // The old world's objects are gone, also for what a static field of a script still holds.
+            foreach (var g in objects) { g.destroyed = true; g.components.ForEach(c => c.destroyed = true); }
             objects = new List<GameObject>(); invokes.Clear(); coroutines.Clear(); destroys.Clear(); loads.Clear();
             scenes.Clear(); prefabBuilders.Clear(); prefabs.Clear();
             toAwake = null; hover = pressed = null; wasDown = false;
