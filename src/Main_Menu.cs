@@ -687,6 +687,7 @@ public class Main_Menu : MonoBehaviour
 			if (PlayerPrefs.GetInt("gameFree") == 1 && CurrentSelectedLevel > 2)
 			{
 				UpsellObject.SetActiveRecursively(true);
+				((Component)LvlPanel.transform.parent).transform.Find("UnlockBtn").gameObject.SetActiveRecursively(false);
 			}			
 			else
 			{

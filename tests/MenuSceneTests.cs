@@ -74,13 +74,20 @@ public class MenuSceneTests : GameTest
     public void TheFreeBuildShowsTheUpsellPastTheThirdLaneAndFallsBackToTheMineLane()
     {
         PlayerPrefs.SetInt("gameFree", 1);
-        PlayerPrefs.SetInt("CurrentSelectedLevel", 3);
+        PlayerPrefs.SetInt("CurrentSelectedLevel", 1);
         LanePage();
-        Assert.Equal("lane_05_Mine_Lane", GameObject.Find("LevelSettings").GetComponent<LevelSettings>().GameCenterID);
+        Assert.True(Shown("Options_Panel/UnlockBtn"));
+        Play("swipe 800 600 100 600 0.2", "wait 1");
+        Assert.Equal(4, PlayerPrefs.GetInt("CurrentSelectedLevel"));
         Assert.True(Menu.UpsellObject.active);
+        Assert.False(Shown("Options_Panel/UnlockBtn"));
         Assert.Contains("Opening URL: http://www.example-games.example/", Log(() => Play("press Menu_System Upsell")));
-        Play("press Menu_System PrevLevel");
+        Play("press Menu_System PrevLevel", "press Menu_System PrevLevel");
         Assert.False(Menu.UpsellObject.active);
+
+        PlayerPrefs.SetInt("CurrentSelectedLevel", 3);
+        Play("load Menu", "wait 3");
+        Assert.Equal("lane_05_Mine_Lane", GameObject.Find("LevelSettings").GetComponent<LevelSettings>().GameCenterID);
     }
 
     [Fact]
