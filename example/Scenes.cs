@@ -11,7 +11,8 @@ public static class Scenes
 {
     public const float LaneTop = -35, PinsZ = -1830, LaneHalfWidth = 60;
 
-    static string[] Keys(string data) =>
+    /// <summary>The keys of a data file of Resources, one a line, in order.</summary>
+    public static string[] Keys(string data) =>
         ((TextAsset)Resources.Load(data, typeof(TextAsset))).text.Split('\n').Select(l => l.Split(':')[0]).ToArray();
 
     public static void Register()

@@ -4,10 +4,6 @@ using Xunit;
 
 public class GameSceneTests : GameTest
 {
-    static string Text(string path) => GameObject.Find(path).GetComponent<SpriteText>().Text;
-
-    static LevelController Game => GameObject.Find("LevelController").GetComponent<LevelController>();
-
     /// <summary>One ball, then play on until the next ball is held or the game is over.</summary>
     static void Bowl(string key = null)
     {

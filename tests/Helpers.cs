@@ -6,6 +6,9 @@ public abstract class WorldTest
 {
     protected WorldTest() { World.Reset(); }
 
+    /// <summary>A data file of the game's Resources.</summary>
+    protected static string Data(string name) => ((TextAsset)Resources.Load(name, typeof(TextAsset))).text;
+
     protected static GameObject Obj(string name, GameObject parent = null, Vector3 position = default)
     {
         var g = new GameObject(name);
@@ -54,14 +57,17 @@ public abstract class GameTest : WorldTest
     protected static LevelController StartGame(string ball = "BowlingBall_1", int players = 1, string lane = "01_Classic_Lane")
     {
         var holder = new GameObject("Data") { active = false };
-        holder.AddComponent<BallSelection>().ParseData(((TextAsset)Resources.Load("BowlingBalls", typeof(TextAsset))).text);
+        holder.AddComponent<BallSelection>().ParseData(Data("BowlingBalls"));
         PlayerPrefs.SetInt("NumberPlayers", players);
         for (int i = 1; i <= players; i++) { PlayerPrefs.SetString("Player" + i + "Name", "P" + i); PlayerPrefs.SetString("Player" + i + "Ball", ball); }
         PlayerPrefs.SetString("SelectedLevel", lane);
         PlayerPrefs.SetInt("SOUND", 1);
         Play("load Game", "wait 5");
-        return GameObject.Find("LevelController").GetComponent<LevelController>();
+        return Game;
     }
+
+    protected static LevelController Game => GameObject.Find("LevelController").GetComponent<LevelController>();
+    protected static string Text(string path) => GameObject.Find(path).GetComponent<SpriteText>().Text;
 
     protected static GameObject Ball => GameObject.Find("BowlingBall");
     protected const string Throw = "swipe 512 260 512 740 0.2";

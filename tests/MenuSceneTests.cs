@@ -6,7 +6,6 @@ public class MenuSceneTests : GameTest
 {
     static Main_Menu Menu => GameObject.Find("Menu System").GetComponent<Main_Menu>();
     static string Panel => GameObject.Find("Menu System").GetComponent<UIPanelManager>().CurrentPanel.name;
-    static string Text(string path) => GameObject.Find(path).GetComponent<SpriteText>().Text;
     static bool Shown(string path) => GameObject.Find(path) != null;
     static int[] Dots(string parent) =>
         GameObject.Find(parent).GetComponentsInChildren<UIStateToggleBtn>().Select(d => d.StateNum).ToArray();

@@ -5,8 +5,6 @@ using Xunit;
 
 public class SmallClassTests : WorldTest
 {
-    static string Data(string name) => ((TextAsset)Resources.Load(name, typeof(TextAsset))).text;
-
     [Fact]
     public void ShippedDataParsesThroughTheGamesParsersWithEveryKeyStored()
     {
@@ -19,7 +17,7 @@ public class SmallClassTests : WorldTest
         foreach (string name in new[] { "ParseLanguage", "ParseAchievementNames" })
             typeof(Main_Menu).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, null);
 
-        var lanes = Data("Levels").Split('\n').Select(l => l.Split(':')[0]).ToArray();
+        var lanes = Scenes.Keys("Levels");
         Assert.Equal(5, lanes.Length);
         Assert.All(lanes, l => Assert.NotEqual("", PlayerPrefs.GetString(l + "Cost")));
         Assert.Contains("05_Mine_Lane", lanes.Take(3));
