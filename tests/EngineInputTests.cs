@@ -51,13 +51,19 @@ public class EngineInputTests : WorldTest
     }
 
     [Fact]
-    public void StateClickPlaysItsStateThenItsReturnState()
+    public void StateClickPlaysItsStateThenItsReturnStateAndAShrunkColliderTakesNoClick()
     {
         var cam = MainCamera();
         var door = Box("Door", new Vector3(0, 0, -10));
         var anim = door.AddComponent<Animation>();
         anim.AddClip("Open", 1); anim.AddClip("Close", 1);
+        var lid = Box("Lid", new Vector3(3, 0, -10));
+        lid.AddComponent<Animation>().AddClip("Pop", 1);
         World.Build(() => { var s = door.AddComponent<stateClick>(); s.state = "Open"; s.returnState = "Close"; s.exactHit = true; });
+        World.Build(() => { var s = lid.AddComponent<stateClick>(); s.state = "Pop"; s.turnColliderOff = true; });
+        Pointer(cam, new Vector3(3, 0, -10), true);
+        Pointer(cam, new Vector3(3, 0, -10), false);
+        Assert.Equal(Vector3.zero, lid.transform.localScale);
         Pointer(cam, new Vector3(0, 0, -10), true);
         Assert.True(anim.IsPlaying("Open"));
         Pointer(cam, new Vector3(0, 0, -10), false);

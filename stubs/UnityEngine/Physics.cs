@@ -42,6 +42,8 @@ namespace UnityEngine
         public virtual bool Raycast(Ray ray, out RaycastHit hit, float distance)
         {
             hit = default;
+            var ls = transform.lossyScale;
+            if (ls.x == 0 || ls.y == 0 || ls.z == 0) return false;
             var (c, s) = LocalBox();
             Vector3 o = transform.InverseTransformPoint(ray.origin), d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
             float tmin = 0, tmax = float.MaxValue;
@@ -76,6 +78,7 @@ namespace UnityEngine
         {
             hit = default;
             var s = transform.lossyScale;
+            if (s.x == 0 || s.y == 0 || s.z == 0) return false;
             float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
             var oc = ray.origin - transform.TransformPoint(center);
             float b = Vector3.Dot(oc, ray.direction), q = Vector3.Dot(oc, oc) - r * r, disc = b * b - q;
