@@ -87,12 +87,13 @@ public class PinController : MonoBehaviour
 		return StandingAtStart.Count(i => IsDown(i));
 	}
 
+	/// <summary>Golden pins down since the frame's pins were set, those hidden after an earlier ball included.</summary>
 	public virtual int GoldPinsKnockedDown()
 	{
-		return StandingAtStart.Count(i => IsDown(i) && GoldenPins.Contains(i + 1));
+		return GoldenPins.Count(p => IsDown(p - 1));
 	}
 
-	/// <summary>Golden pins down so far in this roll.</summary>
+	/// <summary>Golden pins down so far in this frame.</summary>
 	public virtual int QuickGPCheck()
 	{
 		return GoldPinsKnockedDown();

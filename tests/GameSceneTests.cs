@@ -82,12 +82,14 @@ public class GameSceneTests : GameTest
     }
 
     [Fact]
-    public void AGoldenPinOnAStrikeEarns10TimesTheSpinMultiplier()
+    public void AGoldenPinEarns10TimesTheSpinMultiplierOnAStrikeAnd5OnASpareThoughTheFirstBallTookIt()
     {
-        foreach (var (spin, pins) in new[] { (0f, "10"), (1f, "30") })
+        foreach (var (first, spin, pins) in new[] { ("", 0f, "10"), ("", 1f, "30"), ("S", 1f, "15") })
         {
             Restart();
             var lc = StartGame();
+            lc.PinSetup.GoldenPins = new System.Collections.Generic.List<int> { 1 };
+            if (first != "") Bowl(first);
             Play("key D", Throw);
             Ball.GetComponent<BallController>().spinBall(spin);
             Play("wait 16");

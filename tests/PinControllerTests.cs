@@ -31,7 +31,7 @@ public class PinControllerTests : WorldTest
     void Send(string message) => pins.transform.parent.gameObject.BroadcastMessage(message);
 
     [Fact]
-    public void OnlyPinsThatStoodWhenTheBallStartedCountAndGoldenPinsApart()
+    public void PinsCountPerBallAndGoldenPinsPerFrame()
     {
         int gold = pins.GoldenPins[0];
         Down(gold);
@@ -43,10 +43,11 @@ public class PinControllerTests : WorldTest
         var other = Enumerable.Range(1, 10).First(n => !pins.GoldenPins.Contains(n));
         Down(other);
         Assert.Equal(1, pins.pinsKnockedDown());
-        Assert.Equal(0, pins.GoldPinsKnockedDown());
+        Assert.Equal(1, pins.GoldPinsKnockedDown());
         Send("PinsResetFrame");
         Assert.All(pins.Pins, p => Assert.True(p.active));
         Assert.Equal(0, pins.pinsKnockedDown());
+        Assert.Equal(0, pins.GoldPinsKnockedDown());
         Assert.Equal(2, pins.GoldenPins.Count);
     }
 
