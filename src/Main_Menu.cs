@@ -424,9 +424,9 @@ public class Main_Menu : MonoBehaviour
 		}
 		else
 		{
-			// With three players, this rotates the values 2←3, 3←4, 4←old 2, so the remaining
-			// players shift down one slot.
-			if (numPlayers == 3)
+			// With three or four players, this rotates the values 2←3, 3←4, 4←old 2, so the
+			// remaining players shift down one slot.
+			if (numPlayers >= 3)
 			{
 				tempBall = PlayerPrefs.GetString("Player2Ball");
 				PlayerPrefs.SetString("Player2Ball", PlayerPrefs.GetString("Player3Ball"));

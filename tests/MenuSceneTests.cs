@@ -15,15 +15,16 @@ public class MenuSceneTests : GameTest
         Play("load Menu", "wait 3", "press Menu_System BringIn Options_Panel", "press Menu_System InitPlayerScreen");
 
     [Fact]
-    public void MenuStartStoresTheDataBuildsTheLaneIconsAndStatsAndPlaysTheIntroOnce()
+    public void MenuStartStoresTheDataKeepsUnlocksBuildsTheLaneIconsAndStatsAndPlaysTheIntroOnce()
     {
         PlayerPrefs.SetInt("PlayIntro", 1);
         PlayerPrefs.SetInt("stHighScore", 180);
         PlayerPrefs.SetInt("stSplitTotal", 9);
         PlayerPrefs.SetInt("stSplitPicksTotal", 7);
+        PlayerPrefs.SetInt("gb_double_1", 1);
         string log = Log(() => Play("load Menu", "wait 3"));
-        Assert.Equal(("300", "Bowl your first strike", "First Strike"),
-            (PlayerPrefs.GetString("04_Vegas_LaneCost"), PlayerPrefs.GetString("lang_gb_strike_1"), PlayerPrefs.GetString("gb_strike_1")));
+        Assert.Equal(("300", "Bowl your first strike", "First Strike", 1),
+            (PlayerPrefs.GetString("04_Vegas_LaneCost"), PlayerPrefs.GetString("lang_gb_strike_1"), PlayerPrefs.GetString("name_gb_strike_1"), PlayerPrefs.GetInt("gb_double_1")));
         Assert.Equal(5, GameObject.Find("LevelSelectPanel").transform.childCount);
         Assert.True(Shown("LevelSelectPanel/04_Vegas_Lane/04_Vegas_Lanelock"));
         Assert.False(Shown("LevelSelectPanel/01_Classic_Lane/01_Classic_Lanelock"));
@@ -90,20 +91,21 @@ public class MenuSceneTests : GameTest
     }
 
     [Fact]
-    public void PlayersAreAddedAndARemovedPlayerShiftsTheLaterOnesDown()
+    public void PlayersAreAddedAndARemovedPlayerShiftsTheLaterOnesDownOfThreeOrFour()
     {
-        foreach (var (i, name) in new[] { (1, "Ann"), (2, "Bob"), (3, "Cy") }) PlayerPrefs.SetString("Player" + i + "Name", name);
+        foreach (var (i, name) in new[] { (1, "Ann"), (2, "Bob"), (3, "Cy"), (4, "Dee") }) PlayerPrefs.SetString("Player" + i + "Name", name);
         LanePage();
         Assert.Equal("Add Player", Menu.NameText2.Text);
-        foreach (var n in new[] { 2, 3 })
+        foreach (var n in new[] { 2, 3, 4 })
             Play("press Menu_System EditPlayer" + n, "press Menu_System BringIn BallSelect_Panel",
                 "press Menu_System BringIn Options_Panel", "press Menu_System PlayerSelect");
-        Assert.Equal((3, "Cy", "Add Player"), (PlayerPrefs.GetInt("NumberPlayers"), Menu.NameText3.Text, Menu.NameText4.Text));
-        Assert.True(Shown("3UP_DisplayBall"));
+        Assert.Equal((4, "Dee"), (PlayerPrefs.GetInt("NumberPlayers"), Menu.NameText4.Text));
+        Assert.True(Shown("4UP_DisplayBall"));
 
         Play("press Menu_System DeletePlayer2", "wait 0.1");
-        Assert.Equal((2, "Cy", "Bob"), (PlayerPrefs.GetInt("NumberPlayers"), PlayerPrefs.GetString("Player2Name"), PlayerPrefs.GetString("Player4Name")));
-        Assert.Equal(("Cy", "Add Player"), (Menu.NameText2.Text, Menu.NameText3.Text));
+        Assert.Equal((3, "Cy", "Dee"), (PlayerPrefs.GetInt("NumberPlayers"), Menu.NameText2.Text, Menu.NameText3.Text));
+        Play("press Menu_System DeletePlayer2", "wait 0.1");
+        Assert.Equal((2, "Dee", "Add Player"), (PlayerPrefs.GetInt("NumberPlayers"), Menu.NameText2.Text, Menu.NameText3.Text));
         Assert.False(Shown("3UP_DisplayBall"));
     }
 

@@ -39,7 +39,7 @@ public class SmallClassTests : WorldTest
             .SelectMany(f => System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(f), "AwardAchievement\\(\"(\\w+)\"").Select(m => m.Groups[1].Value))
             .Distinct().ToList();
         Assert.True(awarded.Count > 30);
-        Assert.All(awarded, id => Assert.True(PlayerPrefs.GetString("lang_" + id) != "" && PlayerPrefs.GetString(id) != "", id));
+        Assert.All(awarded, id => Assert.True(PlayerPrefs.GetString("lang_" + id) != "" && PlayerPrefs.GetString("name_" + id) != "", id));
     }
 
     [Fact]
