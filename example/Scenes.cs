@@ -9,7 +9,8 @@ using UnityEngine;
 
 public static class Scenes
 {
-    public const float LaneTop = -35, PinsZ = -1830, LaneHalfWidth = 60;
+    // The lane bed is wide enough for the player's whole shuffle range (x up to 75) with the ball's radius of 10.
+    public const float LaneTop = -35, PinsZ = -1830, LaneHalfWidth = 90;
 
     /// <summary>The keys of a data file of Resources, one a line, in order.</summary>
     public static string[] Keys(string data) =>
@@ -84,11 +85,15 @@ public static class Scenes
         }
     }
 
-    /// <summary>The ball shop, a panel of the given panel manager, in the menu and in the game's pause menu.</summary>
+    /// <summary>
+    /// The ball shop and its Confirm_NoGP, panels of the given panel manager, in the menu and in the
+    /// game's pause menu; its pin total is the scene's GoldpinTotal_Text.
+    /// </summary>
     static BallSelection Shop(GameObject panels)
     {
         var shop = Obj("BallSelect_Panel", panels);
         shop.AddComponent<UIPanel>();
+        Obj("Confirm_NoGP", panels).AddComponent<UIPanel>();
         Obj("BallIndicators", shop);
         Obj("PageIndicators", shop, 0, -150);
         Shown("SelectBtn", shop); Shown("UnlockBtn", shop);
@@ -103,6 +108,7 @@ public static class Scenes
         bs.SpinStars = Enumerable.Range(1, 5).Select(i => Add<UIStateToggleBtn>("SpinStar" + i, shop)).ToArray();
         bs.PlayerNameText = Add<DynamicFontSizeSpriteText>("PlayerNameText", shop);
         bs.BallPages = Obj("BallPages", shop);
+        bs.GoldpinTotal = GameObject.Find("GoldpinTotal_Text").GetComponent<SpriteText>();
         Fill(bs, shop);
         return bs;
     }
@@ -270,7 +276,7 @@ public static class Scenes
         menuCam.AddComponent<Camera>();
         var system = Obj("Menu System");
         system.AddComponent<UIPanelManager>();
-        foreach (var p in new[] { "Main_Menu", "Options_Panel", "Confirm_NoGP", "Achievements_Panel", "Stats_Panel", "Settings_Panel" })
+        foreach (var p in new[] { "Main_Menu", "Options_Panel", "Achievements_Panel", "Stats_Panel", "Settings_Panel" })
             Obj(p, system).AddComponent<UIPanel>();
         var options = system.transform.Find("Options_Panel").gameObject;
         Obj("LevelSelectPanel", options);
@@ -306,6 +312,7 @@ public static class Scenes
         foreach (var snd in new[] { "Click", "Button", "IntroSong" })
         {
             var g = Obj(snd, sounds);
+            g.tag = snd == "IntroSong" ? "Music" : "Sound";
             g.AddComponent<AudioSource>().clip = new AudioClip(snd, snd == "IntroSong" ? 30 : 1);
             g.AddComponent<TriggerState>();
         }

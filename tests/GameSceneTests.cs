@@ -40,6 +40,23 @@ public class GameSceneTests : GameTest
     }
 
     [Fact]
+    public void ABallShuffledToEitherEdgeIsThrownStraightAndScored()
+    {
+        foreach (var (from, to) in new[] { (1000, 10), (10, 1000) })
+        {
+            Restart();
+            var lc = StartGame();
+            Play("down " + from + " 100");
+            for (int x = from; x != to; ) Play("move " + (x += System.Math.Clamp(to - x, -30, 30)) + " 100");
+            Play("up " + to + " 100");
+            Assert.Equal(75, Mathf.Abs(GameObject.Find("Player").transform.position.x), 1);
+            string log = Log(() => Bowl());
+            Assert.Contains("SetScore 0 frame 1: Continue", log);
+            Assert.Equal("Hold", lc.getState());
+        }
+    }
+
+    [Fact]
     public void TwoPlayersPlayAGameToItsEndAndTheWinnerIsRankedFirst()
     {
         var lc = StartGame(players: 2);

@@ -15,7 +15,7 @@ public class MenuSceneTests : GameTest
         Play("load Menu", "wait 3", "press Menu_System BringIn Options_Panel", "press Menu_System InitPlayerScreen");
 
     [Fact]
-    public void MenuStartStoresTheDataKeepsUnlocksBuildsTheLaneIconsAndStatsAndPlaysTheIntroOnce()
+    public void MenuStartStoresTheDataKeepsUnlocksBuildsTheLaneIconsAndStatsAndPlaysTheIntroOnceAtTheMusicVolume()
     {
         PlayerPrefs.SetInt("PlayIntro", 1);
         PlayerPrefs.SetInt("stHighScore", 180);
@@ -35,6 +35,10 @@ public class MenuSceneTests : GameTest
         Assert.False(Shown("PinSetup"));
         Assert.Equal("Main_Menu", Panel);
         Assert.Contains("play IntroSong", log);
+        var song = GameObject.Find("Sounds/IntroSong").audio;
+        Assert.Equal(0, song.volume);
+        Play("press Settings ToggleMusic");
+        Assert.Equal(0.4f, song.volume);
 
         PlayerPrefs.SetInt("stSplitTotal", 0);
         log = Log(() => Play("load Menu", "wait 3"));
@@ -134,7 +138,7 @@ public class MenuSceneTests : GameTest
         Assert.Equal("Confirm_NoGP", Panel);
         Assert.False(PlayerPrefs.HasKey("BowlingBall_3Purchased"));
         Play("press Menu_System CloseGPPanel", "press BowlingBall_2 SelectBall", "press BallSelect_Panel Unlock");
-        Assert.Equal(("BallSelect_Panel", 100, "20"), (Panel, PlayerPrefs.GetInt("skPinsSpent"), Text("GoldpinTotal_Text")));
+        Assert.Equal(("BallSelect_Panel", 100, "20"), (Panel, PlayerPrefs.GetInt("skPinsSpent"), shop.GoldpinTotal.Text));
         Assert.True(Shown("BallSelect_Panel/SelectBtn"));
 
         var ball = GameObject.Find("DisplayBallParent/BowlingBall_2").transform;
@@ -147,15 +151,16 @@ public class MenuSceneTests : GameTest
     }
 
     [Fact]
-    public void ClickAndPurchaseSoundsPlayOnlyWithSoundOnAndExitQuits()
+    public void ClickAndPurchaseSoundsPlayOnlyWithSoundOnAtItsVolumeAndExitQuits()
     {
         Play("load Menu", "wait 3");
         var click = GameObject.Find("Sounds/Click").audio;
         Play("press Menu_System PlayClickSound", "press Menu_System PlayKaching");
         Assert.False(click.isPlaying || Menu.audio.isPlaying);
-        PlayerPrefs.SetInt("SOUND", 1);
-        Play("press Menu_System PlayClickSound", "press Menu_System PlayKaching");
+        Assert.Equal(0, click.volume);
+        Play("press Settings ToggleSound", "press Menu_System PlayClickSound", "press Menu_System PlayKaching");
         Assert.True(click.isPlaying && Menu.audio.isPlaying);
+        Assert.Equal(1, click.volume);
         Assert.Contains("Application.Quit", Log(() => Play("press Menu_System ExitGame")));
     }
 }

@@ -10,7 +10,7 @@ public class PauseAndPowerUpTests : GameTest
         Object.FindObjectsOfType(typeof(BallController)).Cast<BallController>().Where(b => b.name == "BowlingBall" && b.gameObject.active).ToArray();
 
     [Fact]
-    public void PauseBringsInTheShopAndTheChosenBallIsThrownNext()
+    public void PauseBringsInTheShopWhereTooFewPinsBringInConfirmNoGPAndTheChosenBallIsThrownNext()
     {
         var lc = StartGame();
         float speed = Ball.GetComponent<BallController>().Speed;
@@ -20,7 +20,9 @@ public class PauseAndPowerUpTests : GameTest
         Assert.True(Ball == null);
         Assert.Equal(lc.OptionsButtons[0].transform.position + new Vector3(0, 0, 10), lc.HighLightButton.transform.position);
 
-        Play("press BowlingBall_2 SelectBall");
+        Play("press BowlingBall_12 SelectBall", "press BallSelect_Panel Unlock");
+        Assert.Equal("Confirm_NoGP", lc.OptionsPanelMgr.CurrentPanel.name);
+        Play("press Options_Panel BringIn BallSelect_Panel", "press BowlingBall_2 SelectBall");
         Assert.True(GameObject.Find("BallSelect_Panel/SelectBtn") == null);
         Play("press BallSelect_Panel Unlock", "press LevelController HLBtn3");
         Assert.Equal(lc.OptionsButtons[2].transform.position + new Vector3(0, 0, 10), lc.HighLightButton.transform.position);
@@ -79,7 +81,7 @@ public class PauseAndPowerUpTests : GameTest
         Restart();
         PlayerPrefs.SetInt("PowerUpSplit", 1);
         StartGame();
-        Play("press LevelController PowerUpPause", "press PowerUp_Panel SelectSplit", "wait 1", "swipe 512 260 900 740 0.2", "wait 2", "down 300 600", "up 300 600", "wait 1");
+        Play("press LevelController PowerUpPause", "press PowerUp_Panel SelectSplit", "wait 1", "swipe 512 260 1000 600 0.2", "wait 2", "down 300 600", "up 300 600", "wait 1");
         Assert.Equal(1, PlayerPrefs.GetInt("PowerUpSplit"));
     }
 }
