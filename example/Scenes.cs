@@ -9,7 +9,8 @@ using UnityEngine;
 
 public static class Scenes
 {
-    // The lane bed is wide enough for the player's whole shuffle range (x up to 75) with the ball's radius of 10.
+    // The lane bed holds the player's whole shuffle range (x up to 75) and the ball's radius of 10
+    // clear of the gutters.
     public const float LaneTop = -35, PinsZ = -1830, LaneHalfWidth = 90;
 
     /// <summary>The keys of a data file of Resources, one a line, in order.</summary>
