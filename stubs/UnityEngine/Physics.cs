@@ -39,11 +39,16 @@ namespace UnityEngine
                 return new Bounds { min = min, max = max };
             }
         }
-        public virtual bool Raycast(Ray ray, out RaycastHit hit, float distance)
+        /// <summary>A collider scaled to zero on an axis is hit by no ray, as in the engine.</summary>
+        public bool Raycast(Ray ray, out RaycastHit hit, float distance)
         {
             hit = default;
             var ls = transform.lossyScale;
-            if (ls.x == 0 || ls.y == 0 || ls.z == 0) return false;
+            return ls.x != 0 && ls.y != 0 && ls.z != 0 && Cast(ray, out hit, distance);
+        }
+        protected virtual bool Cast(Ray ray, out RaycastHit hit, float distance)
+        {
+            hit = default;
             var (c, s) = LocalBox();
             Vector3 o = transform.InverseTransformPoint(ray.origin), d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
             float tmin = 0, tmax = float.MaxValue;
@@ -74,11 +79,10 @@ namespace UnityEngine
         public Vector3 center;
         public float radius = 0.5f;
         protected override (Vector3, Vector3) LocalBox() => (center, Vector3.one * radius * 2);
-        public override bool Raycast(Ray ray, out RaycastHit hit, float distance)
+        protected override bool Cast(Ray ray, out RaycastHit hit, float distance)
         {
             hit = default;
             var s = transform.lossyScale;
-            if (s.x == 0 || s.y == 0 || s.z == 0) return false;
             float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
             var oc = ray.origin - transform.TransformPoint(center);
             float b = Vector3.Dot(oc, ray.direction), q = Vector3.Dot(oc, oc) - r * r, disc = b * b - q;
