@@ -264,8 +264,8 @@ public class BallSelection : MonoBehaviour{
     }
     
     /// <summary>
-    /// The current player's ball becomes the displayed ball. If the player has none, the name is
-    /// empty and SetDisplayBall does nothing.
+    /// The current player's ball becomes the displayed ball. A player with none yet is shown the
+    /// default ball, as the menu gives it.
     /// </summary>
     public void SetPanel() {
         if (((LevelControl) != null)) {
@@ -273,6 +273,9 @@ public class BallSelection : MonoBehaviour{
         }
         int player = PlayerPrefs.GetInt("CurrentPlayer");
         String ballname = PlayerPrefs.GetString(("Player" + player) + "Ball");
+        if ((ballname == String.Empty)) {
+            ballname = "BowlingBall_1";
+        }
         PlayerPrefs.SetString("DisplayBall", ballname);
         SetDisplayBall(ballname, null);
         InitSelection();
@@ -478,6 +481,10 @@ public void CreateBallPages() {
             String[] line = lines[i].Split(":"[0]);
             String key = line[0];
             BallKeys[i] = key;
+            // A blank line keeps its empty key, which CreateBallIcons skips, and holds no data.
+            if ((line.Length < 2)) {
+                continue;
+            }
             BallData[i] = line[1];
             String[] data1 = BallData[i].Split(","[0]);
             int j;

@@ -12,7 +12,9 @@ public class PauseAndPowerUpTests : GameTest
     [Fact]
     public void PauseBringsInTheShopWhereTooFewPinsBringInConfirmNoGPAndTheChosenBallIsThrownNext()
     {
-        var lc = StartGame();
+        PlayerPrefs.SetInt("CurrentPlayer", 2);  // left by opening the menu's empty player 2 slot
+        LevelController lc = null;
+        Assert.DoesNotContain("Exception", Log(() => lc = StartGame()));
         float speed = Ball.GetComponent<BallController>().Speed;
         PlayerPrefs.SetInt("skPinsEarned", 150);
         Play(OptionsButton, "press LevelController PauseGame", "wait 1");

@@ -34,6 +34,8 @@ public class SmallClassTests : WorldTest
             Assert.NotEqual("", PlayerPrefs.GetString(b + "Name"));
             Assert.NotEqual("", PlayerPrefs.GetString(b + "Type"));
         });
+        shop.ParseData(Data("BowlingBalls") + "\n");
+        Assert.Equal("", shop.BallKeys.Last());
 
         var awarded = System.IO.Directory.GetFiles(System.IO.Path.Combine(System.AppContext.BaseDirectory, "../../../../src"), "*.cs")
             .SelectMany(f => System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(f), "AwardAchievement\\(\"(\\w+)\"").Select(m => m.Groups[1].Value))
