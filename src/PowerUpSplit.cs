@@ -325,8 +325,8 @@ public class PowerUpSplit : MonoBehaviour
     }
 
     /// <summary>
-    /// Restores the unsplit ball for the replay and schedules the slice at the recorded delay,
-    /// EffectTime - StartTime, e.g. 3.5 - 1.0 gives 2.5 s.
+    /// Restores the unsplit ball for the replay and, if the player sliced it, schedules the slice
+    /// at the recorded delay, EffectTime - StartTime, e.g. 3.5 - 1.0 gives 2.5 s.
     /// </summary>
     public virtual void Replay()
 	{
@@ -339,7 +339,7 @@ public class PowerUpSplit : MonoBehaviour
 		Ball1.SetActiveRecursively(false);
 		Ball2.SetActiveRecursively(false);
 		Ball3.SetActiveRecursively(false);
-		Invoke("DoEffect", EffectTime - StartTime);
+		if(EffectTime >= 0) Invoke("DoEffect", EffectTime - StartTime);
     }
 
 	public virtual void Main()

@@ -51,7 +51,7 @@ public class PauseAndPowerUpTests : GameTest
     }
 
     [Fact]
-    public void SplitSlicesTheBallIntoThreeHalfSizeBallsOnAClickAndTheReplaySlicesItAgain()
+    public void SplitSlicesTheBallIntoThreeHalfSizeBallsOnAClickAndTheReplaySlicesItAgainOnlyIfItWasSliced()
     {
         PlayerPrefs.SetInt("PowerUpSplit", 2);
         var lc = StartGame();
@@ -68,6 +68,14 @@ public class PauseAndPowerUpTests : GameTest
         Play("wait 2");
         Assert.Equal(4, RollingBalls().Length);
         Assert.Equal(1, PlayerPrefs.GetInt("PowerUpSplit"));
+
+        Restart();
+        PlayerPrefs.SetInt("PowerUpSplit", 1);
+        lc = StartGame();
+        Play("press LevelController PowerUpPause", "press PowerUp_Panel SelectSplit", "wait 1", "key D", Throw);
+        for (int i = 0; i < 20 && lc.getState() != "Replay"; i++) Play("wait 0.5");
+        Play("wait 2");
+        Assert.Single(RollingBalls());
     }
 
     [Fact]
