@@ -61,9 +61,8 @@ public class ScaleMatch : MonoBehaviour
     public virtual void LateUpdate()
 	{
 		if(!AlwaysUpdate) return; 
-		UpdatePos();
-		// Parent must be set: UpdatePos reads it before this check, so a destroyed Parent fails
-		// there first.
+		// Only a live Parent is copied, so a missing or destroyed one reaches the check below.
+		if(Parent) UpdatePos();
 		if(!Parent && DestroyOnUnparent) Destroy(gameObject);
     }
     

@@ -96,6 +96,10 @@ public class EngineComponentTests : WorldTest
         parent.transform.localScale = new Vector3(5, 5, 5);
         World.Step();
         Assert.Equal(new Vector3(5, 5, 1), child.transform.localScale);
+        var lone = Obj("Lone");
+        World.Build(() => lone.AddComponent<ScaleMatch>());
+        World.Step();
+        Assert.True(lone == null);
     }
 
     [Fact]
