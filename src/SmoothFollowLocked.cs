@@ -130,8 +130,8 @@ public class SmoothFollowLocked : MonoBehaviour
         if (!LockOn) {
             // Coasting moves the camera toward negative z while zVel decays.
             transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z - zVel * Time.deltaTime);
-            // zVel shrinks by 5% each frame, and Hermite maps it between 25 and 1000.
-            zVel = Mathfx.Hermite(25f, 1000f, zVel * 0.95f);
+            // zVel shrinks by 5% each frame, so the camera slows to a stop.
+            zVel = zVel * 0.95f;
             if (camera.fieldOfView != fovDefault && fovDefault != -1)
                 camera.fieldOfView = Mathf.Lerp(camera.fieldOfView, fovDefault, fovDamping * 2f * Time.deltaTime);
         }

@@ -167,9 +167,14 @@ public class SceneComponentTests : WorldTest
         World.Step();
         float step1 = z0 - cam.transform.position.z;
         float z1 = cam.transform.position.z;
-        World.Run(1f);
+        World.Step();
+        Assert.Equal(step1 * 0.95f, z1 - cam.transform.position.z, 1);
+        World.Run(2f);
         Assert.InRange(step1, 5, 7);
         Assert.InRange(z1 - cam.transform.position.z, 0, step1 * 60 / 2);
+        z1 = cam.transform.position.z;
+        World.Step();
+        Assert.InRange(z1 - cam.transform.position.z, 0, 0.05f);
         Assert.True(follow.GetTarget() == null);
     }
 }
