@@ -187,12 +187,14 @@ public class Achievements : MonoBehaviour {
 		args.Add("oncomplete", "BadgeReadyToMove");
 		args.Add("oncompletetarget", gameObject);
 		iTween.MoveTo(Badge, args);
-		// Timer backs up the tween callback, so BadgeReadyToMove can run twice; the ready check in
-		// NextAchievement makes the second call harmless.
+		// Timer backs up the tween callback; whichever comes first cancels the other, so the next
+		// badge is not replaced by a second call.
 		Invoke("BadgeReadyToMove", 2);
 	}
 	
 	public void BadgeReadyToMove() {
+		CancelInvoke("BadgeReadyToMove");
+		iTween.Stop(Badge);
 		BadgeReady = true;
 		NextAchievement();
 	}

@@ -654,7 +654,7 @@ public class Main_Menu : MonoBehaviour
 		GameObject panel = null;
 		string lvlName = LevelKeys[CurrentSelectedLevel];
 		string cost = PlayerPrefs.GetString(RuntimeServices.op_Addition(lvlName, "Cost"));
-		cost.Trim();
+		cost = cost.Trim();
 		// Level selected is purchased
 		if (PlayerPrefs.HasKey(RuntimeServices.op_Addition(LevelKeys[CurrentSelectedLevel], "Purchased")))
 		{

@@ -98,13 +98,16 @@ public class TransformRecord : MonoBehaviour
     {
         if (!Replaying)
             return;
-        // Index past the last sample: loop back to the start index, or end the chain without
+        // Index past the last sample: loop back to the start index, or end the replay without
         // rescheduling.
         if (ReplayIndex > GetCurrentRecordingPosition())
             if (LoopReplay)
                 ReplayIndex = ReplayStartIndex;
             else
+            {
+                Replaying = false;
                 return;
+            }
         // Each non-empty list is indexed with ReplayIndex, so the lists must be the same length;
         // that holds only when their record flags stayed the same for the whole recording.
         if (Positions.Count != 0)

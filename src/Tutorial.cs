@@ -326,11 +326,11 @@ public class Tutorial : MonoBehaviour
                 "time", 0.5f,
                 "ignoretimescale", true
             ));
-        }
 
-        // This is set after the fade starts, so the first call fades in quickly and later calls
-        // take the delayed path.
-        this.IsRunning = true;
+            // This is set after the fade starts, so the first call fades in quickly and later
+            // calls take the delayed path. A hint turned off during the delayed wait stays off.
+            this.IsRunning = true;
+        }
     }
 
     public void Pause()
