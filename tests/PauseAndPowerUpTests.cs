@@ -53,8 +53,9 @@ public class PauseAndPowerUpTests : GameTest
     [Fact]
     public void SplitSlicesTheBallIntoThreeHalfSizeBallsOnAClickAndTheReplaySlicesItAgainOnlyIfItWasSliced()
     {
+        void UntilReplay() { for (int i = 0; i < 20 && Game.getState() != "Replay"; i++) Play("wait 0.5"); }
         PlayerPrefs.SetInt("PowerUpSplit", 2);
-        var lc = StartGame();
+        StartGame();
         Play("press LevelController PowerUpPause", "press PowerUp_Panel SelectSplit", "wait 1", "key D", Throw, "wait 0.5", "down 300 600", "up 300 600");
         Assert.Single(RollingBalls());
         Play("wait 1", "down 300 600", "up 300 600", "wait 1");
@@ -63,7 +64,7 @@ public class PauseAndPowerUpTests : GameTest
         Assert.All(balls, b => Assert.True(b.rigidbody.velocity.z < -100));
         Assert.Equal(1, PlayerPrefs.GetInt("PowerUpSplit"));
 
-        for (int i = 0; i < 20 && lc.getState() != "Replay"; i++) Play("wait 0.5");
+        UntilReplay();
         Assert.Single(RollingBalls());
         Play("wait 2");
         Assert.Equal(4, RollingBalls().Length);
@@ -71,9 +72,9 @@ public class PauseAndPowerUpTests : GameTest
 
         Restart();
         PlayerPrefs.SetInt("PowerUpSplit", 1);
-        lc = StartGame();
+        StartGame();
         Play("press LevelController PowerUpPause", "press PowerUp_Panel SelectSplit", "wait 1", "key D", Throw);
-        for (int i = 0; i < 20 && lc.getState() != "Replay"; i++) Play("wait 0.5");
+        UntilReplay();
         Play("wait 2");
         Assert.Single(RollingBalls());
     }
