@@ -98,7 +98,6 @@ public class BallSelection : MonoBehaviour{
         int speed = int.Parse(PlayerPrefs.GetString((ballname + "Speed")));
         int spin = int.Parse(PlayerPrefs.GetString((ballname + "Spin")));
         int i = 0;
-        i = 0;
         while (i < 5) {
            
             if (i < spin) {
@@ -302,10 +301,9 @@ public class BallSelection : MonoBehaviour{
         SetSelectedBallInd();
         UpdateBallSelectionName();
         GameObject obj = null;
-        int y = -75;
         Vector3 posit = BallPages.transform.position;
         // The strip is placed at y = -75 and at the x of the selected page, with no tween.
-        posit.y = float.Parse((y + string.Empty));
+        posit.y = -75;
         BallPages.transform.position = posit;
         // The rest x is -150 + 800 * page. UpdateSelectedPage and the drag use the same offset.
         float newX = -150 + PageSpacing * CurrentSelectedPage;

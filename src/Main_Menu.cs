@@ -90,9 +90,8 @@ public class Main_Menu : MonoBehaviour
 		// visible.
 		Destroy(GPBtn.collider);
 		Destroy(EditNameBtn);
-		int y = 0;
 		Vector3 pos = MenuBtns.transform.position;
-		pos.y = y;
+		pos.y = 0;
 		MenuBtns.transform.position = pos;
 		// Pin purchase not activated yet
 		if (PlayerPrefs.GetInt("pinPurchase") == 0)
@@ -357,9 +356,8 @@ public class Main_Menu : MonoBehaviour
 			Destroy(oldBall);
 		// A z of -10000 moves the remove button itself out of view. It is used instead of
 		// deactivating the button, because GameObject.Find cannot locate inactive objects.
-		int z = -10000;
 		Vector3 pos = GameObject.Find("RemovePlayer4Btn").transform.position;
-		pos.z = z;
+		pos.z = -10000;
 		GameObject.Find("RemovePlayer4Btn").transform.position = pos;
 		InitPlayerScreen();
 	}
@@ -390,9 +388,8 @@ public class Main_Menu : MonoBehaviour
 			PlayerPrefs.SetString("Player3Name", PlayerPrefs.GetString("Player4Name"));
 			PlayerPrefs.SetString("Player4Name", tempBall);
 		}
-		int z = -10000;
 		Vector3 pos = GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("RemovePlayer", numPlayers), "Btn")).transform.position;
-		pos.z = z;
+		pos.z = -10000;
 		GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("RemovePlayer", numPlayers), "Btn")).transform.position = pos;
 		InitPlayerScreen();
 	}
@@ -438,9 +435,8 @@ public class Main_Menu : MonoBehaviour
 				PlayerPrefs.SetString("Player4Name", tempBall);
 			}
 		}
-		int z = -10000;
 		Vector3 pos = GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("RemovePlayer", numPlayers), "Btn")).transform.position;
-		pos.z = z;
+		pos.z = -10000;
 		GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("RemovePlayer", numPlayers), "Btn")).transform.position = pos;
 		InitPlayerScreen();
 	}
@@ -586,9 +582,8 @@ public class Main_Menu : MonoBehaviour
 			Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Player ", checked(i + 1)), " haSelectBalls "), PlayerPrefs.GetString(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Player", checked(i + 1)), "Ball"))));
 			if (i > 0)
 			{
-				int y = 20;
 				Vector3 removePos = GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("RemovePlayer", checked(i + 1)), "Btn")).transform.localPosition;
-				removePos.z = y;
+				removePos.z = 20;
 				GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("RemovePlayer", checked(i + 1)), "Btn")).transform.localPosition = removePos;
 			}
 			// An empty or single-space ball name falls back to the default ball, so the
@@ -610,9 +605,8 @@ public class Main_Menu : MonoBehaviour
 			}
 			ball.transform.localScale = new Vector3(65, 65, 65);
 			ball.transform.Rotate(new Vector3(0, 250, 20));
-			int editZ = -290;
 			Vector3 editPos = GameObject.Find(RuntimeServices.op_Addition(checked(i + 1), "PlayerEdit")).transform.localPosition;
-			editPos.z = editZ;
+			editPos.z = -290;
 			GameObject.Find(RuntimeServices.op_Addition(checked(i + 1), "PlayerEdit")).transform.localPosition = editPos;
 			GameObject plyr = GameObject.Find(RuntimeServices.op_Addition(checked(i + 1), "UP_Ball"));
 			ball.transform.parent = panOpt.transform;
@@ -625,9 +619,8 @@ public class Main_Menu : MonoBehaviour
 		// the "Add Player" entry. With four players, slot 5 does not exist, so it is skipped.
 		if (checked(i + 1) < 5)
 		{
-			int addZ = 0;
 			Vector3 addPos = GameObject.Find(RuntimeServices.op_Addition(checked(i + 1), "PlayerEdit")).transform.localPosition;
-			addPos.z = addZ;
+			addPos.z = 0;
 			GameObject.Find(RuntimeServices.op_Addition(checked(i + 1), "PlayerEdit")).transform.localPosition = addPos;
 		}
 		SetSelectedLevelInd();

@@ -10,9 +10,7 @@ public class Pin_UI : UnityEngine.MonoBehaviour
     public bool RealTime = false;
     public virtual void InitGame()
     {
-        UnityEngine.GameObject closeUpCam;
-        closeUpCam = ((UnityEngine.GameObject)UnityEngine.GameObject.Find("Pin_CloseUpCam"));
-        PinCamera = ((UnityEngine.GameObject)closeUpCam);
+        PinCamera = UnityEngine.GameObject.Find("Pin_CloseUpCam");
         return;
     }
 

@@ -81,39 +81,39 @@ public class PowerUpSplit : MonoBehaviour
 		// Ball2 and Ball3 take their z from this ball's y scale.
 		var parentScaleX = transform.localScale.x;
 		var ball1vec = Ball1.transform.localScale;
-		var qwe32 = ball1vec.x = parentScaleX * NewScale;
+		ball1vec.x = parentScaleX * NewScale;
 		Ball1.transform.localScale = ball1vec;
 		var parentScaleY = transform.localScale.y;
 		var ball1VecY = Ball1.transform.localScale;
-		var qwe32Y = ball1VecY.y = parentScaleY * NewScale;
+		ball1VecY.y = parentScaleY * NewScale;
 		Ball1.transform.localScale = ball1VecY;
 		var parentScaleZ = transform.localScale.z;
 		var ball1VecZ = Ball1.transform.localScale;
-		var qwe32Z = ball1VecZ.z = parentScaleZ * NewScale;
+		ball1VecZ.z = parentScaleZ * NewScale;
 		Ball1.transform.localScale = ball1VecZ;
 		var parentScaleX2 = transform.localScale.x;
 		var ball2Vec = Ball2.transform.localScale;
-		var qwe32x = ball2Vec.x = parentScaleX2 * NewScale;
+		ball2Vec.x = parentScaleX2 * NewScale;
 		Ball2.transform.localScale = ball2Vec;
 		var parentScaleY2 = transform.localScale.y;
 		var ball2VecY = Ball2.transform.localScale;
-		var qwe32y = ball2VecY.y = parentScaleY2 * NewScale;
+		ball2VecY.y = parentScaleY2 * NewScale;
 		Ball2.transform.localScale = ball2VecY;
 		var parentScaleZ2 = transform.localScale.y;
 		var ball2VecZ = Ball2.transform.localScale;
-		var qwe32z = ball2VecZ.z = parentScaleZ2 * NewScale;
+		ball2VecZ.z = parentScaleZ2 * NewScale;
 		Ball2.transform.localScale = ball2VecZ;
 		var parentScaleX3 = transform.localScale.x;
 		var ball3Vec = Ball3.transform.localScale;
-		var qwe32XX = ball3Vec.x = parentScaleX3 * NewScale;
+		ball3Vec.x = parentScaleX3 * NewScale;
 		Ball3.transform.localScale = ball3Vec;
 		var parentScaleY3 = transform.localScale.y;
 		var ball3VecY = Ball3.transform.localScale;
-		var qwe32Yy = ball3VecY.y = parentScaleY3 * NewScale;
+		ball3VecY.y = parentScaleY3 * NewScale;
 		Ball3.transform.localScale = ball3VecY;
 		var parentScaleZ3 = transform.localScale.y;
 		var ball3VecZ = Ball3.transform.localScale;
-		var qwe32Zz = ball3VecZ.z = parentScaleZ3 * NewScale;
+		ball3VecZ.z = parentScaleZ3 * NewScale;
 		Ball3.transform.localScale = ball3VecZ;
 		TR1 = Ball1.GetComponent("TransformRecord") as TransformRecord;
 		TR2 = Ball2.GetComponent("TransformRecord") as TransformRecord;
@@ -185,7 +185,6 @@ public class PowerUpSplit : MonoBehaviour
     /// </summary>
     public virtual void FinishSlice()
 	{
-		var isFirstSlice = true;
 		Instantiate(Resources.Load("Prefabs/FX_Slice_Flash", typeof(GameObject)), transform.position, Quaternion.identity);
 		Split = true;
 		gameObject.BroadcastMessage("Hide", SendMessageOptions.DontRequireReceiver);
@@ -197,7 +196,7 @@ public class PowerUpSplit : MonoBehaviour
 		Ball1.transform.parent = null;
 		Ball2.transform.parent = null;
 		Ball3.transform.parent = null;
-		if(firstSlice!=isFirstSlice)
+		if(!firstSlice)
 		{
 			Ball1.rigidbody.useGravity = true;
 			Ball2.rigidbody.useGravity = true;
@@ -255,13 +254,11 @@ public class PowerUpSplit : MonoBehaviour
 		// height.
 		if(launchSlicer)
 		{
-			var qwe34 = transform.position.x + AttachOffset.x;
 			var attachPos = Attachment.transform.position;
-			var qwe34X = attachPos.x = qwe34;
+			attachPos.x = transform.position.x + AttachOffset.x;
 			Attachment.transform.position = attachPos;
-			var qwe35 = transform.position.z + AttachOffset.z;
 			var attachZed = Attachment.transform.position;
-			var qwe35zz = attachZed.z = qwe35;
+			attachZed.z = transform.position.z + AttachOffset.z;
 			Attachment.transform.position = attachZed;
 		}
 		else Attachment.transform.position = transform.position + AttachOffset;

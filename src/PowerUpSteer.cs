@@ -28,17 +28,14 @@ public class PowerUpSteer : MonoBehaviour
 		BallCtrl = GetComponent("BallController") as BallController;
 		// The wheel starts 200 units below AttachOffset and springs up to it over 0.5 s.
 		Attachment = Instantiate(Resources.Load("Prefabs/WheelAttachment", typeof(GameObject)), AttachOffset, Quaternion.identity) as GameObject;
-		var qwe36 = AttachOffset.x;
 		var attachVec = Attachment.transform.position;
-		var qwe36X = attachVec.x = qwe36;
+		attachVec.x = AttachOffset.x;
 		Attachment.transform.position = attachVec;
-		var qwe37 = AttachOffset.y - 200;
 		var attachPos = Attachment.transform.position;
-		var qwe37y = attachPos.y = qwe37;
+		attachPos.y = AttachOffset.y - 200;
 		Attachment.transform.position = attachPos;
-		var qwe38 = AttachOffset.z;
 		var attachZed = Attachment.transform.position;
-		var qwe38Zz = attachZed.z = qwe38;
+		attachZed.z = AttachOffset.z;
 		Attachment.transform.position = attachZed;
 		iTween.MoveTo(Attachment, new Hashtable() {{"position", AttachOffset}, {"time", 0.5f}, {"easetype", "spring"}});
 	}
@@ -114,7 +111,7 @@ public class PowerUpSteer : MonoBehaviour
 		// each push.
 		var attachmentRight = Attachment.transform.rotation.z - (leftRight * 0.01f);
 		var attachRot = Attachment.transform.rotation;
-		var attachmentRightZz = attachRot.z = attachmentRight;
+		attachRot.z = attachmentRight;
 		Attachment.transform.rotation = attachRot;
     }
 

@@ -28,21 +28,21 @@ public class ScaleMatch : MonoBehaviour
 		{
 			var scaleX = Parent.transform.localScale.x;
 			var finalScaleX = transform.localScale;
-			var scaleXX = finalScaleX.x = scaleX;
+			finalScaleX.x = scaleX;
 			transform.localScale = finalScaleX;
 		}
 		if(AllowY)
 		{
 			var scaleY = Parent.transform.localScale.y;
 			var finalScaleY = transform.localScale;
-			var scaleYy = finalScaleY.y = scaleY;
+			finalScaleY.y = scaleY;
 			transform.localScale = finalScaleY;
 		}
 		if(AllowZ)
 		{
 			var scaleZ = Parent.transform.localScale.z;
 			var finalScaleZ = transform.localScale;
-			var scaleZz = finalScaleZ.z = scaleZ;
+			finalScaleZ.z = scaleZ;
 			transform.localScale = finalScaleZ;
 		}
 	}

@@ -57,14 +57,13 @@ public class ToggleSettings : MonoBehaviour
             PlayerPrefs.SetInt("MUSIC", 1);
         GameObject[] arr = GameObject.FindGameObjectsWithTag("Music");
         int i = 0;
-        GameObject[] arr0 = arr;
         // Only objects tagged Music that exist now are updated; music spawned later does not get
         // this volume.
-        for (int len = arr0.Length; i < len; i = checked(i + 1))
+        for (int len = arr.Length; i < len; i = checked(i + 1))
             if (PlayerPrefs.GetInt("MUSIC") != 0)
-                arr0[i].audio.volume = 0.4f;
+                arr[i].audio.volume = 0.4f;
             else
-                arr0[i].audio.volume = 0f;
+                arr[i].audio.volume = 0f;
         Debug.Log(RuntimeServices.op_Addition("ToggleMusic ", (object)PlayerPrefs.GetInt("MUSIC")));
     }
     
@@ -85,10 +84,9 @@ public class ToggleSettings : MonoBehaviour
             PlayerPrefs.SetInt("SOUND", 1);
         GameObject[] arr = GameObject.FindGameObjectsWithTag("Sound");
         int i = 0;
-        GameObject[] arr0 = arr;
         // The volume is the stored flag itself: 1 is full volume, 0 is mute.
-        for (int len = arr0.Length; i < len; i = checked(i + 1))
-            arr0[i].audio.volume = (float)PlayerPrefs.GetInt("SOUND");
+        for (int len = arr.Length; i < len; i = checked(i + 1))
+            arr[i].audio.volume = (float)PlayerPrefs.GetInt("SOUND");
         Debug.Log(RuntimeServices.op_Addition("ToggleSound ", (object)PlayerPrefs.GetInt("SOUND")));
     }
     
@@ -100,11 +98,10 @@ public class ToggleSettings : MonoBehaviour
             PlayerPrefs.SetInt("COMM", 1);
         GameObject[] arr = GameObject.FindGameObjectsWithTag("Commentators");
         int i = 0;
-        GameObject[] arr0 = arr;
         // Volume is set to 1 whether commentary was turned on or off; only the stored flag
         // differs.
-        for (int len = arr0.Length; i < len; i = checked(i + 1))
-            arr0[i].audio.volume = 1f;
+        for (int len = arr.Length; i < len; i = checked(i + 1))
+            arr[i].audio.volume = 1f;
         Debug.Log(RuntimeServices.op_Addition("ToggleCommentary ", (object)PlayerPrefs.GetInt("COMM")));
     }
     

@@ -161,7 +161,6 @@ public class TransformRecord : MonoBehaviour
     
     public virtual void ReplayRecordingFromIndex(int pos)
     {
-        TransformRecord _self = this;
         ReplayStartIndex = pos;
         CancelInvoke("Replay");
         // The Rigidbody is made kinematic and ignores gravity and collisions so physics does not
@@ -174,7 +173,7 @@ public class TransformRecord : MonoBehaviour
         ReplayIndex = ReplayStartIndex;
         Replaying = true;
         CancelInvoke("Replay");
-        _self.Replay();
+        Replay();
     }
     
     /// <summary>
