@@ -81,7 +81,7 @@ public class BallSelection : MonoBehaviour{
         // The shown ball is saved so SelectBall and UpdateBallSelectionName can read it back.
         PlayerPrefs.SetString("DisplayBall", ballname);
         // A name with no prefab under Resources/BowlingBalls makes Instantiate fail.
-        DisplayBall = UnityEngine.Object.Instantiate((Resources.Load((("BowlingBalls/" + ballname)), typeof(GameObject)) as GameObject)) as GameObject;
+        DisplayBall = UnityEngine.Object.Instantiate(Resources.Load((("BowlingBalls/" + ballname)), typeof(GameObject))) as GameObject;
         DisplayBall.transform.parent = DisplayBallParent.transform;
         DisplayBall.transform.localPosition = new Vector3();
         DisplayBall.transform.localScale = new Vector3(150, 150, 150);
@@ -250,7 +250,7 @@ public class BallSelection : MonoBehaviour{
 
         Debug.Log("Init Ball Selection");
         Debug.Log((((BallDataLocation)) + " file loaded, parsing data now"));
-        TextAsset file = (TextAsset)(Resources.Load(BallDataLocation, typeof(TextAsset)) as TextAsset);
+        TextAsset file = Resources.Load(BallDataLocation, typeof(TextAsset)) as TextAsset;
         ParseData(file.text);
 
         CreateBallPages();
@@ -513,7 +513,7 @@ public void CreateBallPages() {
         int i = 0;
         for (i = 0; (i < BallKeys.Length); i++) {
             if ((BallKeys[i] != string.Empty)) {
-                GameObject ball = UnityEngine.Object.Instantiate((Resources.Load((("BowlingBalls/" + BallKeys[i])), typeof(GameObject)) as GameObject)) as GameObject;
+                GameObject ball = UnityEngine.Object.Instantiate(Resources.Load((("BowlingBalls/" + BallKeys[i])), typeof(GameObject))) as GameObject;
                 ball.rigidbody.useGravity = false;
                 ball.rigidbody.isKinematic = false;
                 ((ball.GetComponent("BallController") as BallController)).InitUI();

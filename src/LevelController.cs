@@ -2311,7 +2311,7 @@ public class LevelController : MonoBehaviour
         // The winner's ball prefab comes from Resources by the stored ball name. Its controller is
         // removed so it acts only as a display model.
         string ballName = PlayerPrefs.GetString(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Player", winner + 1), "Ball"));
-        GameObject displayBall = (GameObject)Instantiate((GameObject)Resources.Load(RuntimeServices.op_Addition("BowlingBalls/", ballName), typeof(GameObject)));
+        GameObject displayBall = (GameObject)Instantiate(Resources.Load(RuntimeServices.op_Addition("BowlingBalls/", ballName), typeof(GameObject)));
         displayBall.transform.parent = DisplayBallParent.transform;
         displayBall.transform.localPosition = default(Vector3);
         displayBall.transform.localScale = new Vector3(200, 200, 200);
@@ -2358,17 +2358,17 @@ public class LevelController : MonoBehaviour
         float value = UnityEngine.Random.value;
         if (value > 0.6f)
         {
-            Instantiate((GameObject)Resources.Load("Prefabs/Firework_01", typeof(GameObject)), new Vector3(UnityEngine.Random.Range(-250, 250), UnityEngine.Random.Range(-250, 250), 800), Quaternion.identity);
+            Instantiate(Resources.Load("Prefabs/Firework_01", typeof(GameObject)), new Vector3(UnityEngine.Random.Range(-250, 250), UnityEngine.Random.Range(-250, 250), 800), Quaternion.identity);
         }
         else
         {
             if (value > 0.2f)
             {
-                Instantiate((GameObject)Resources.Load("Prefabs/Firework_02", typeof(GameObject)), new Vector3(UnityEngine.Random.Range(-250, 250), UnityEngine.Random.Range(-250, 250), 800), Quaternion.identity);
+                Instantiate(Resources.Load("Prefabs/Firework_02", typeof(GameObject)), new Vector3(UnityEngine.Random.Range(-250, 250), UnityEngine.Random.Range(-250, 250), 800), Quaternion.identity);
             }
             else
             {
-                Instantiate((GameObject)Resources.Load("Prefabs/Firework_03", typeof(GameObject)), new Vector3(UnityEngine.Random.Range(-250, 250), UnityEngine.Random.Range(-250, 250), 800), Quaternion.identity);
+                Instantiate(Resources.Load("Prefabs/Firework_03", typeof(GameObject)), new Vector3(UnityEngine.Random.Range(-250, 250), UnityEngine.Random.Range(-250, 250), 800), Quaternion.identity);
             }
         }
         Invoke("StartFireworks", UnityEngine.Random.Range(0f, 0.6f));

@@ -71,10 +71,10 @@ public class Main_Menu : MonoBehaviour
 	
 	public virtual void Awake()
 	{
-		PanelMgr = GameObject.Find("Menu System").GetComponent<UIPanelManager>() as UIPanelManager;
-		BallSelectionPanel = GameObject.Find("BallSelect_Panel").GetComponent<BallSelection>() as BallSelection;
+		PanelMgr = GameObject.Find("Menu System").GetComponent<UIPanelManager>();
+		BallSelectionPanel = GameObject.Find("BallSelect_Panel").GetComponent<BallSelection>();
 		LvlPanel = GameObject.Find("LevelSelectPanel");
-		LevelCostText = GameObject.Find("LevelCost_Text").GetComponent<SpriteText>() as SpriteText;
+		LevelCostText = GameObject.Find("LevelCost_Text").GetComponent<SpriteText>();
 		NextButton = GameObject.Find("NextLevelButtonBtn");
 		PrevButton = GameObject.Find("PrevLevelButtonBtn");
 		LevelCostText.Text = "";
@@ -168,18 +168,18 @@ public class Main_Menu : MonoBehaviour
 		AsyncOperation async = Application.LoadLevelAdditiveAsync(LevelSel);
 		yield return async;
 		LevelSettings Settings = null;
-		if ((bool)GameObject.Find("Menu"))
+		if (GameObject.Find("Menu"))
 		{
-			if ((bool)GameObject.Find("LevelSettings"))
-				Settings = GameObject.Find("LevelSettings").GetComponent<LevelSettings>() as LevelSettings;
+			if (GameObject.Find("LevelSettings"))
+				Settings = GameObject.Find("LevelSettings").GetComponent<LevelSettings>();
 			// If no LevelSettings object is found, Settings stays null and these lines throw.
-			if ((bool)Settings.Skybox)
+			if (Settings.Skybox)
 				RenderSettings.skybox = Settings.Skybox;
 			RenderSettings.ambientLight = Settings.AmbientLight;
-			CamMgr = GameObject.Find("Menu").GetComponent<CamController>() as CamController;
+			CamMgr = GameObject.Find("Menu").GetComponent<CamController>();
 			CamMgr.SetCurrentCamera(-1);
 			GameObject go = GameObject.Find("PinSetup");
-			if ((bool)go)
+			if (go)
 				go.SetActiveRecursively(false);
 		}
 		PanelMgr.BringIn("Main_Menu");
@@ -333,9 +333,9 @@ public class Main_Menu : MonoBehaviour
 		// that list.
 		for (int i = 0; i < LevelKeys.Length; i = checked(i + 1))
 		{
-			IndSelectLevel lvlSel = ((Component)indicators.transform.Find(LevelKeys[i])).GetComponent<IndSelectLevel>() as IndSelectLevel;
+			IndSelectLevel lvlSel = indicators.transform.Find(LevelKeys[i]).GetComponent<IndSelectLevel>();
 			lvlSel.LevelIndex = IndSelectLevel.LevelInd.Count;
-			IndSelectLevel.LevelInd.Add(((Component)lvlSel).GetComponent<UIStateToggleBtn>() as UIStateToggleBtn);
+			IndSelectLevel.LevelInd.Add(lvlSel.GetComponent<UIStateToggleBtn>());
 		}
 		UpdateSelectedLevel();
 		SetSelectedLevelInd();
@@ -352,7 +352,7 @@ public class Main_Menu : MonoBehaviour
 		Debug.Log("Delete Player 4");
 		PlayerPrefs.SetInt("Player4On", 0);
 		GameObject oldBall = GameObject.Find("4UP_DisplayBall");
-		if ((bool)oldBall)
+		if (oldBall)
 			Destroy(oldBall);
 		// A z of -10000 moves the remove button itself out of view. It is used instead of
 		// deactivating the button, because GameObject.Find cannot locate inactive objects.
@@ -376,7 +376,7 @@ public class Main_Menu : MonoBehaviour
 		for (int i = 1; i < 5; i = checked(i + 1))
 		{
 			GameObject oldBall = GameObject.Find(RuntimeServices.op_Addition(i, "UP_DisplayBall"));
-			if ((bool)oldBall)
+			if (oldBall)
 				Destroy(oldBall);
 		}
 		if (numPlayers == 4)
@@ -405,7 +405,7 @@ public class Main_Menu : MonoBehaviour
 		for (int i = 1; i < 5; i = checked(i + 1))
 		{
 			GameObject oldBall = GameObject.Find(RuntimeServices.op_Addition(i, "UP_DisplayBall"));
-			if ((bool)oldBall)
+			if (oldBall)
 				Destroy(oldBall);
 		}
 		// With two players, player 2 is the last one, so this swaps the slot 2 values with slot 3,
@@ -567,7 +567,7 @@ public class Main_Menu : MonoBehaviour
 		// The golden pin balance is derived as purchased + earned - spent. No balance is stored,
 		// so Unlock raises only the spent total.
 		int totalSP = PlayerPrefs.GetInt("skPinsPurchased") + PlayerPrefs.GetInt("skPinsEarned") - PlayerPrefs.GetInt("skPinsSpent");
-		SpriteText spNum = GameObject.Find("GoldpinTotal_Text").GetComponent<SpriteText>() as SpriteText;
+		SpriteText spNum = GameObject.Find("GoldpinTotal_Text").GetComponent<SpriteText>();
 		// Puts a comma before each group of three digits from the right, so 1234567 becomes
 		// "1,234,567".
 		spNum.Text = Regex.Replace(RuntimeServices.op_Addition(totalSP, ""), "(\\d)(?=(\\d{3})+$)", "$1,");
@@ -577,7 +577,7 @@ public class Main_Menu : MonoBehaviour
 		for (i = 0; i < numPlayers; i = checked(i + 1))
 		{
 			ball = GameObject.Find(RuntimeServices.op_Addition(checked(i + 1), "UP_DisplayBall"));
-			if ((bool)ball)
+			if (ball)
 				Destroy(ball);
 			Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Player ", checked(i + 1)), " haSelectBalls "), PlayerPrefs.GetString(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Player", checked(i + 1)), "Ball"))));
 			if (i > 0)
@@ -590,17 +590,17 @@ public class Main_Menu : MonoBehaviour
 			// Resources.Load below has a prefab to find.
 			if (PlayerPrefs.GetString(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Player", checked(i + 1)), "Ball")) == "" || PlayerPrefs.GetString(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Player", checked(i + 1)), "Ball")) == " ")
 				PlayerPrefs.SetString(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Player", checked(i + 1)), "Ball"), "BowlingBall_1");
-			ball = ((GameObject)Instantiate(Resources.Load(RuntimeServices.op_Addition("BowlingBalls/", PlayerPrefs.GetString(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Player", checked(i + 1)), "Ball"))), typeof( GameObject ))) as GameObject);
+			ball = (GameObject)Instantiate(Resources.Load(RuntimeServices.op_Addition("BowlingBalls/", PlayerPrefs.GetString(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Player", checked(i + 1)), "Ball"))), typeof( GameObject )));
 			ball.rigidbody.useGravity = false;
 			ball.rigidbody.isKinematic = false;
 			ball.name = RuntimeServices.op_Addition(checked(i + 1), "UP_DisplayBall");
 			ball.BroadcastMessage("ScaleParticles", 2f, SendMessageOptions.DontRequireReceiver);
 			(ball.GetComponent("BallController") as BallController).InitUI();
 			Destroy(ball.collider);
-			if ((bool)ball.transform.Find("Shadow"))
+			if (ball.transform.Find("Shadow"))
 			{
-				GameObject shadow = ((Component)ball.transform.Find("Shadow")).gameObject;
-				if ((bool)shadow)
+				GameObject shadow = ball.transform.Find("Shadow").gameObject;
+				if (shadow)
 					Destroy(shadow);
 			}
 			ball.transform.localScale = new Vector3(65, 65, 65);
@@ -651,28 +651,28 @@ public class Main_Menu : MonoBehaviour
 		// Level selected is purchased
 		if (PlayerPrefs.HasKey(RuntimeServices.op_Addition(LevelKeys[CurrentSelectedLevel], "Purchased")))
 		{
-			panel = ((Component)LvlPanel.transform.parent).transform.Find("BowlBtn").gameObject;
+			panel = LvlPanel.transform.parent.transform.Find("BowlBtn").gameObject;
 			panel.SetActiveRecursively(true);
 			UpsellObject.SetActiveRecursively(false);
-			panel = ((Component)LvlPanel.transform.Find(lvlName)).gameObject;
-			if ((bool)panel.transform.Find(RuntimeServices.op_Addition(lvlName, "lock")))
+			panel = LvlPanel.transform.Find(lvlName).gameObject;
+			if (panel.transform.Find(RuntimeServices.op_Addition(lvlName, "lock")))
 			{
-				panel = ((Component)panel.transform.Find(RuntimeServices.op_Addition(lvlName, "lock"))).gameObject;
+				panel = panel.transform.Find(RuntimeServices.op_Addition(lvlName, "lock")).gameObject;
 				panel.renderer.enabled = false;
 			}
-			panel = ((Component)LvlPanel.transform.parent).transform.Find("UnlockBtn").gameObject;
+			panel = LvlPanel.transform.parent.transform.Find("UnlockBtn").gameObject;
 			panel.SetActiveRecursively(false);
 			LevelCostText.gameObject.SetActiveRecursively(false);
 			LevelCostText.Text = "";
 		}
 		else
 		{
-			panel = ((Component)LvlPanel.transform.parent).transform.Find("BowlBtn").gameObject;
+			panel = LvlPanel.transform.parent.transform.Find("BowlBtn").gameObject;
 			panel.SetActiveRecursively(false);
-			panel = ((Component)LvlPanel.transform.Find(lvlName)).gameObject;
-			if ((bool)panel.transform.Find(RuntimeServices.op_Addition(lvlName, "lock")))
+			panel = LvlPanel.transform.Find(lvlName).gameObject;
+			if (panel.transform.Find(RuntimeServices.op_Addition(lvlName, "lock")))
 			{
-				panel = ((Component)panel.transform.Find(RuntimeServices.op_Addition(lvlName, "lock"))).gameObject;
+				panel = panel.transform.Find(RuntimeServices.op_Addition(lvlName, "lock")).gameObject;
 				panel.renderer.enabled = true;
 			}
 			// In the free build, lanes past index 2 show the upgrade link instead of an unlock
@@ -680,12 +680,12 @@ public class Main_Menu : MonoBehaviour
 			if (PlayerPrefs.GetInt("gameFree") == 1 && CurrentSelectedLevel > 2)
 			{
 				UpsellObject.SetActiveRecursively(true);
-				((Component)LvlPanel.transform.parent).transform.Find("UnlockBtn").gameObject.SetActiveRecursively(false);
+				LvlPanel.transform.parent.transform.Find("UnlockBtn").gameObject.SetActiveRecursively(false);
 			}			
 			else
 			{
 				UpsellObject.SetActiveRecursively(false);
-				panel = ((Component)LvlPanel.transform.parent).transform.Find("UnlockBtn").gameObject;
+				panel = LvlPanel.transform.parent.transform.Find("UnlockBtn").gameObject;
 				panel.SetActiveRecursively(true);
 			}
 			LevelCostText.gameObject.SetActiveRecursively(true);
@@ -820,12 +820,12 @@ public class Main_Menu : MonoBehaviour
 			int spent = PlayerPrefs.GetInt("skPinsSpent");
 			PlayerPrefs.SetInt("skPinsSpent", checked(costAmount + spent));
 			PlayerPrefs.SetString(RuntimeServices.op_Addition(LevelKeys[CurrentSelectedLevel], "Purchased"), "1");
-			SpriteText spNum = GameObject.Find("GoldpinTotal_Text").GetComponent<SpriteText>() as SpriteText;
+			SpriteText spNum = GameObject.Find("GoldpinTotal_Text").GetComponent<SpriteText>();
 			int currentSP = PlayerPrefs.GetInt("skPinsPurchased") + PlayerPrefs.GetInt("skPinsEarned") - PlayerPrefs.GetInt("skPinsSpent");
 			spNum.Text = Regex.Replace(RuntimeServices.op_Addition(currentSP, ""), "(\\d)(?=(\\d{3})+$)", "$1,");
 			UpdateSelectButtons();
 			SetSelectedLevelInd();
-			GameObject titleText = ((Component)spNum).gameObject;
+			GameObject titleText = spNum.gameObject;
 			iTween.PunchScale(titleText, new Hashtable(){{"amount", new Vector3(0.5f, 0.5f, 0.5f)}, {"time", 0.5f}, {"ignoretimescale", true}});
 			if (PlayerPrefs.GetInt("SOUND") != 0)
 				audio.PlayOneShot(sfx_unlock_alley);
@@ -852,7 +852,7 @@ public class Main_Menu : MonoBehaviour
 			GameObject indPlane = null;
 			plane = GameObject.CreatePrimitive(PrimitiveType.Plane);
 			plane.renderer.material = new Material(Shader.Find("Unlit/Transparent"));
-			plane.renderer.material.mainTexture = ((Texture2D)Resources.Load(RuntimeServices.op_Addition("LevelIcons/", LevelKeys[lvlIterate]), typeof( Texture2D )) as Texture2D);
+			plane.renderer.material.mainTexture = (Texture2D)Resources.Load(RuntimeServices.op_Addition("LevelIcons/", LevelKeys[lvlIterate]), typeof( Texture2D ));
 			plane.transform.parent = LvlPanel.transform;
 			plane.transform.localScale = new Vector3(LevelIconScale, LevelIconScale, LevelIconScale);
 			plane.transform.localPosition = new Vector3(lvlIterate * LevelIconSpacing, 0, 0);
@@ -876,9 +876,9 @@ public class Main_Menu : MonoBehaviour
 				// The same free-build rule applies to the lock texture: lanes past index 2 get the
 				// store badge.
 				if (PlayerPrefs.GetInt("gameFree") == 1 && lvlIterate > 2)
-					lock_lrg.renderer.material.mainTexture = ((Texture2D)Resources.Load("Textures/App_Store_lg", typeof( Texture2D )) as Texture2D);
+					lock_lrg.renderer.material.mainTexture = (Texture2D)Resources.Load("Textures/App_Store_lg", typeof( Texture2D ));
 				else
-					lock_lrg.renderer.material.mainTexture = ((Texture2D)Resources.Load("Textures/lock_icon_kw", typeof( Texture2D )) as Texture2D);
+					lock_lrg.renderer.material.mainTexture = (Texture2D)Resources.Load("Textures/lock_icon_kw", typeof( Texture2D ));
 				lock_lrg.transform.parent = plane.transform;
 				lock_lrg.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
 				lock_lrg.transform.localPosition = new Vector3(0, 0.2f, 0);
@@ -894,7 +894,7 @@ public class Main_Menu : MonoBehaviour
 				lock_lrg.layer = LayerMask.NameToLayer("UI");
 				lock_lrg.name = RuntimeServices.op_Addition(plane.name, "lock");
 			}
-			indPlane = (((GameObject)Instantiate(LevelIndicatorRef, indicators.transform.position, indicators.transform.rotation)) as GameObject);
+			indPlane = (GameObject)Instantiate(LevelIndicatorRef, indicators.transform.position, indicators.transform.rotation);
 			indPlane.name = LevelKeys[lvlIterate];
 			indPlane.transform.parent = indicators.transform;
 			// Centers the row of indicators on the parent: offsets run from -spacing*(n-1)/2 to
@@ -908,11 +908,11 @@ public class Main_Menu : MonoBehaviour
 	public virtual void LateUpdate()
 	{
 		// Swipe input is handled only while the player-setup panel is showing.
-		if (!(bool)PanelMgr)
+		if (!PanelMgr)
 			return;
-		if (!(bool)PanelMgr.CurrentPanel)
+		if (!PanelMgr.CurrentPanel)
 			return;
-		if (((UnityEngine.Object)PanelMgr.CurrentPanel).name != "Options_Panel")
+		if (PanelMgr.CurrentPanel.name != "Options_Panel")
 			return;
 		if (Input.GetMouseButton(0))
 		{
@@ -925,7 +925,7 @@ public class Main_Menu : MonoBehaviour
 					if (!isMouseDown)
 					{
 						isMouseDown = true;
-						LastMousePosition = (Vector2)Input.mousePosition;
+						LastMousePosition = Input.mousePosition;
 						MouseTimeInput = Time.time;
 					}
 					else

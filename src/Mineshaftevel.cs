@@ -39,13 +39,13 @@ public class Mineshaftevel : MonoBehaviour
             // rn sets both shake strength and travel time: 0.9 gives a 0.4 shake over 3.6 seconds,
             // 0.6 gives 0.7 over 2.4 seconds.
             float rn = Random.Range(0.5f, 1.0f);
-            if (((float)rn) > 0.8f)
+            if (rn > 0.8f)
             {
                 iTween.ShakePosition(ShakeMe, (new Boo.Lang.Hash() { {"x",0.4f}, {"y",0.4f}, {"z",0.4f}, {"time", 4 * rn}, {"delay",0.1f}}));
             }
             else
             {
-                if (((float)rn) > 0.5f)
+                if (rn > 0.5f)
                 {
                     iTween.ShakePosition(ShakeMe, (new Boo.Lang.Hash() { {"x",0.7f}, {"y",0.7f}, {"z",0.7f}, {"time", 4 * rn}, {"delay",0.1f}}));
                 }

@@ -17,13 +17,13 @@ public class Pin_UI : UnityEngine.MonoBehaviour
     public virtual void ToggleMe()
     {
         // Flips only the renderer's visibility, so the object keeps updating while hidden.
-        if (((UnityEngine.Renderer)this.renderer).enabled)
+        if (this.renderer.enabled)
         {
-            ((UnityEngine.Renderer)this.renderer).enabled = false;
+            this.renderer.enabled = false;
         }
         else
         {
-            ((UnityEngine.Renderer)this.renderer).enabled = true;
+            this.renderer.enabled = true;
         }
         return;
     }
@@ -35,7 +35,7 @@ public class Pin_UI : UnityEngine.MonoBehaviour
     {
         if (RealTime)
         {
-            ((UnityEngine.Camera)((UnityEngine.GameObject)PinCamera).GetComponent("Camera")).Render();
+            ((UnityEngine.Camera)PinCamera.GetComponent("Camera")).Render();
         }
         return;
     }

@@ -132,7 +132,7 @@ public class PlayerController : MonoBehaviour
 		yield return async;
 				
 		//initiate level controller and scripts
-		LevelControl=(LevelController)GameObject.Find("LevelController").GetComponent(typeof(LevelController)) as LevelController;
+		LevelControl=GameObject.Find("LevelController").GetComponent(typeof(LevelController)) as LevelController;
 		Init();
 		LevelControl.StartCoroutine(LevelControl.Init());
 	}
@@ -271,7 +271,7 @@ public class PlayerController : MonoBehaviour
 			BowlingBall.transform.localPosition=LoweredPos;
 			
 			//reset controller
-			(BowlingBall.GetComponent("BallController") as BallController).Player=this as PlayerController;
+			(BowlingBall.GetComponent("BallController") as BallController).Player=this;
 			
 			//move the ball	
 			iTween.MoveTo(BowlingBall,new Hashtable{{"y",BallOffsetPosition.y},{"islocal",true},{"time",0.5f},{"easetype","spring"},{"oncomplete","ReadyToThrow"},{"oncompletetarget",this.gameObject},{"ignoretimescale",true}});
@@ -348,8 +348,8 @@ public class PlayerController : MonoBehaviour
 		enabled=true;
 		
 		//lifted and lower ball position
-		LiftedPos=(float)BallOffsetPosition.y;
-		LowerPos=(float)BallOffsetPosition.y-10;
+		LiftedPos=BallOffsetPosition.y;
+		LowerPos=BallOffsetPosition.y-10;
 		
 		//find out if follow setting is on
 		if(PlayerPrefs.GetInt("FOLLOW")==1){FollowBall=true;}else{FollowBall=false;}

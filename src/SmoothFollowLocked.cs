@@ -77,7 +77,7 @@ public class SmoothFollowLocked : MonoBehaviour
         OnBall = false;
         StopMovement = false;
         target = tar;
-        if ((bool)tar)
+        if (tar)
             xTarget = tar.position.x;
     }
     
@@ -135,7 +135,7 @@ public class SmoothFollowLocked : MonoBehaviour
             if (camera.fieldOfView != fovDefault && fovDefault != -1)
                 camera.fieldOfView = Mathf.Lerp(camera.fieldOfView, fovDefault, fovDamping * 2f * Time.deltaTime);
         }
-        else if ((bool)target) {
+        else if (target) {
             // Sampled every frame so StopFollow and the coasting branch start from the latest
             // speed.
             zVel = camera.velocity.magnitude;

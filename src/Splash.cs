@@ -61,7 +61,7 @@ public class Splash : MonoBehaviour
     public virtual void Remove()
     {
         // When DestroyOnFinish is off, fd stays at FadeToColor.
-        if (DestroyOnFinish && (bool)fd)
+        if (DestroyOnFinish && fd)
             UnityEngine.Object.Destroy(fd);
     }
 }

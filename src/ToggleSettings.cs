@@ -19,7 +19,7 @@ public class ToggleSettings : MonoBehaviour
     public virtual void SetToggleMenu()
     {
         // This runs before the checkboxes are synced to the stored values.
-        if ((bool)LevelControl)
+        if (LevelControl)
             LevelControl.HLBtn3();
         if (PlayerPrefs.GetInt("MUSIC") == 1)
             CheckBox_Music.SetToggleState(1);
@@ -64,7 +64,7 @@ public class ToggleSettings : MonoBehaviour
                 arr[i].audio.volume = 0.4f;
             else
                 arr[i].audio.volume = 0f;
-        Debug.Log(RuntimeServices.op_Addition("ToggleMusic ", (object)PlayerPrefs.GetInt("MUSIC")));
+        Debug.Log(RuntimeServices.op_Addition("ToggleMusic ", PlayerPrefs.GetInt("MUSIC")));
     }
     
     public virtual void ToggleTut()
@@ -73,7 +73,7 @@ public class ToggleSettings : MonoBehaviour
             PlayerPrefs.SetInt("TUTORIAL", 0);
         else
             PlayerPrefs.SetInt("TUTORIAL", 1);
-        Debug.Log(RuntimeServices.op_Addition("ToggleTutorial ", (object)PlayerPrefs.GetInt("TUTORIAL")));
+        Debug.Log(RuntimeServices.op_Addition("ToggleTutorial ", PlayerPrefs.GetInt("TUTORIAL")));
     }
     
     public virtual void ToggleSound()
@@ -86,8 +86,8 @@ public class ToggleSettings : MonoBehaviour
         int i = 0;
         // The volume is the stored flag itself: 1 is full volume, 0 is mute.
         for (int len = arr.Length; i < len; i = checked(i + 1))
-            arr[i].audio.volume = (float)PlayerPrefs.GetInt("SOUND");
-        Debug.Log(RuntimeServices.op_Addition("ToggleSound ", (object)PlayerPrefs.GetInt("SOUND")));
+            arr[i].audio.volume = PlayerPrefs.GetInt("SOUND");
+        Debug.Log(RuntimeServices.op_Addition("ToggleSound ", PlayerPrefs.GetInt("SOUND")));
     }
     
     public virtual void ToggleCommentary()
@@ -102,7 +102,7 @@ public class ToggleSettings : MonoBehaviour
         // differs.
         for (int len = arr.Length; i < len; i = checked(i + 1))
             arr[i].audio.volume = 1f;
-        Debug.Log(RuntimeServices.op_Addition("ToggleCommentary ", (object)PlayerPrefs.GetInt("COMM")));
+        Debug.Log(RuntimeServices.op_Addition("ToggleCommentary ", PlayerPrefs.GetInt("COMM")));
     }
     
     public virtual void ToggleFollowMode()
@@ -113,6 +113,6 @@ public class ToggleSettings : MonoBehaviour
             PlayerPrefs.SetInt("FOLLOW", 0);
         else
             PlayerPrefs.SetInt("FOLLOW", 1);
-        Debug.Log(RuntimeServices.op_Addition("ToggleFollowMode ", (object)PlayerPrefs.GetInt("FOLLOW")));
+        Debug.Log(RuntimeServices.op_Addition("ToggleFollowMode ", PlayerPrefs.GetInt("FOLLOW")));
     }
 }

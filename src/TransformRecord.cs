@@ -165,10 +165,10 @@ public class TransformRecord : MonoBehaviour
         CancelInvoke("Replay");
         // The Rigidbody is made kinematic and ignores gravity and collisions so physics does not
         // fight the replayed transform; nothing here turns these back on.
-        if (DisablePhysics && (bool)gameObject.GetComponent(typeof(Rigidbody))) {
-            ((Rigidbody)GetComponent(typeof(Rigidbody))).rigidbody.useGravity = false;
-            ((Rigidbody)GetComponent(typeof(Rigidbody))).rigidbody.isKinematic = true;
-            ((Rigidbody)GetComponent(typeof(Rigidbody))).rigidbody.detectCollisions = false;
+        if (DisablePhysics && gameObject.GetComponent(typeof(Rigidbody))) {
+            GetComponent(typeof(Rigidbody)).rigidbody.useGravity = false;
+            GetComponent(typeof(Rigidbody)).rigidbody.isKinematic = true;
+            GetComponent(typeof(Rigidbody)).rigidbody.detectCollisions = false;
         }
         ReplayIndex = ReplayStartIndex;
         Replaying = true;

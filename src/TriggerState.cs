@@ -11,13 +11,13 @@ public class TriggerState : MonoBehaviour
     {
         // Only starts a clip when no animation is playing and the state name exists on the
         // Animation component.
-        if ((bool)animation && !animation.isPlaying && state != string.Empty && (bool)animation[state])
+        if (animation && !animation.isPlaying && state != string.Empty && animation[state])
             animation.Play(state);
     }
     
     public virtual void PlaySound(string soundName)
     {
-        if (!(bool)audio)
+        if (!audio)
             return;
         // The sound plays only when soundName equals this object's name, so one name can target
         // many objects.
@@ -29,7 +29,7 @@ public class TriggerState : MonoBehaviour
     
     public virtual void PlayRandomSound(string soundName)
     {
-        if (!(bool)audio || name != soundName)
+        if (!audio || name != soundName)
             return;
         // Range with int bounds excludes the maximum, so rand is a valid index; an empty sounds
         // array makes this throw.
@@ -40,7 +40,7 @@ public class TriggerState : MonoBehaviour
     
     public virtual void StopSound(string soundName)
     {
-        if (!(bool)audio)
+        if (!audio)
             return;
         // An empty soundName stops every TriggerState that receives the call.
         if (name == soundName || soundName == string.Empty)
@@ -50,7 +50,7 @@ public class TriggerState : MonoBehaviour
     
     public virtual void OnTriggerEnter(Collider other)
     {
-        if (!(bool)audio)
+        if (!audio)
             return;
         // Passing its own name means the name check always passes, so any collider entering the
         // trigger plays a random clip.
