@@ -621,27 +621,27 @@ public void CreateBallPages() {
             // same frame, Time.time minus MouseTimeInput is 0 and the result is infinite or NaN.
             float speed = ((Input.mousePosition.x - LastMousePosition.x) / (Time.time - MouseTimeInput));
             float dragspeed = (Mathf.Clamp(Mathf.Abs(speed), 0, 4000) ); // clamps between max drag speed and min drag speed
-            int minDistverspeed = CurrentSelectedPage;
+            int changeBy = CurrentSelectedPage;
             if (!(dragspeed >= 500)) {
                 // Slow swipe: pages moved = (|dx| * 0.75 + 400) / 800, truncated, so it rounds up
                 // past half a page. A 300-pixel drag gives (225 + 400) / 800 = 0.78, which is no
                 // page change, and 600 pixels gives 1.06, which is one page.
-                minDistverspeed = (((int)((((Mathf.Abs((Input.mousePosition.x - LastMousePosition.x)) * 0.75f) + (PageSpacing * 0.50f))) / PageSpacing)));
+                changeBy = (((int)((((Mathf.Abs((Input.mousePosition.x - LastMousePosition.x)) * 0.75f) + (PageSpacing * 0.50f))) / PageSpacing)));
             }// maximum drag distance at 4000 is equal to 5 page changes, used for fast swipes
             else {
                 // Fast swipe: pages scale with speed, so 500 px/s gives (500 / 4000) * 5 = 0.625,
                 // which truncates to 0, and 4000 px/s gives 5.
-                minDistverspeed = (((int)(((dragspeed / 4000) * 5))));
+                changeBy = (((int)(((dragspeed / 4000) * 5))));
             }
             // A leftward drag (negative speed) advances to later pages and a rightward drag goes
             // back, because the strip moves opposite to the finger.
             if (!(speed >= 0)) {
-                minDistverspeed = (CurrentSelectedPage + minDistverspeed);
+                changeBy = (CurrentSelectedPage + changeBy);
             } else {
-                minDistverspeed = (CurrentSelectedPage - minDistverspeed);
+                changeBy = (CurrentSelectedPage - changeBy);
             }
             // The clamp keeps the page in 0..PageCount-1 whatever the swipe produced.
-            CurrentSelectedPage = Mathf.Clamp(minDistverspeed, 0, PageCount - 1);
+            CurrentSelectedPage = Mathf.Clamp(changeBy, 0, PageCount - 1);
             UpdateSelectedPage();
             isMouseDown = false;
         }

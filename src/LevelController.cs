@@ -1725,14 +1725,14 @@ public class LevelController : MonoBehaviour
             SwitchPlayer();
         }
         BallController bowlingball = (BallController)Player.BowlingBall.GetComponent("BallController");
-        TransformRecord ball = (TransformRecord)bowlingball.GetComponent("TransformRecord");
+        TransformRecord transformRecord = (TransformRecord)bowlingball.GetComponent("TransformRecord");
         bowlingball.IgnoreCollider = true;
         ReplayFrames = 5;
-        if (ball)
+        if (transformRecord)
         {
             // Replay length follows the recorded ball path. A recording position of 300 gives 30
             // frames. If no recorder exists, 5 is used.
-            ReplayFrames = (int)(ball.GetCurrentRecordingPosition() * 0.1f);
+            ReplayFrames = (int)(transformRecord.GetCurrentRecordingPosition() * 0.1f);
         }
         DisableSmoothFollowLocked();
         Message("ResetCameraSettings");
@@ -1750,12 +1750,12 @@ public class LevelController : MonoBehaviour
     {
         yield return new WaitForSeconds(1);
         BallController bowlingball = (BallController)Player.BowlingBall.GetComponent("BallController");
-        TransformRecord ball = (TransformRecord)bowlingball.GetComponent("TransformRecord");
+        TransformRecord transformRecord = (TransformRecord)bowlingball.GetComponent("TransformRecord");
         bowlingball.IgnoreCollider = true;
         ReplayFrames = 5;
-        if (ball)
+        if (transformRecord)
         {
-            ReplayFrames = (int)(ball.GetCurrentRecordingPosition() * 0.1f);
+            ReplayFrames = (int)(transformRecord.GetCurrentRecordingPosition() * 0.1f);
         }
         DisableSmoothFollowLocked();
         Message("ResetCameraSettings");
@@ -1780,12 +1780,12 @@ public class LevelController : MonoBehaviour
     {
         yield return new WaitForSeconds(1);
         BallController bowlingball = (BallController)Player.BowlingBall.GetComponent("BallController");
-        TransformRecord ball = (TransformRecord)bowlingball.GetComponent("TransformRecord");
+        TransformRecord transformRecord = (TransformRecord)bowlingball.GetComponent("TransformRecord");
         bowlingball.IgnoreCollider = true;
         ReplayFrames = 5;
-        if (ball)
+        if (transformRecord)
         {
-            ReplayFrames = (int)(ball.GetCurrentRecordingPosition() * 0.1f);
+            ReplayFrames = (int)(transformRecord.GetCurrentRecordingPosition() * 0.1f);
         }
         DisableSmoothFollowLocked();
         Message("ResetCameraSettings");
@@ -2255,10 +2255,10 @@ public class LevelController : MonoBehaviour
                 Instantiate(SpinMeterParticle, GPMultiText.transform.position, transform.rotation);
             }
             GPSpinBar.renderer.material.color = Color.Lerp(SpinMeterStartColor, SpinMeterEndColor, fill);
-            Vector3 localScale2 = GPSpinBar.transform.localScale;
+            Vector3 localScale = GPSpinBar.transform.localScale;
             // The bar grows along negative z, so fill 0.5 gives a z scale of -0.5.
-            localScale2.z = fill * -1;
-            GPSpinBar.transform.localScale = localScale2;
+            localScale.z = fill * -1;
+            GPSpinBar.transform.localScale = localScale;
         }
     }
 
@@ -2593,13 +2593,13 @@ public class LevelController : MonoBehaviour
             // then replaces it with the bonus count.
             LastGPinKnockdownCount = PinSetup.pinsKnockedDown();
             LastPinKnockdownCount = LastGPinKnockdownCount;
-            string text = PlayerData[CurrentPlayer].SetScore(LastGPinKnockdownCount);
+            string frameState = PlayerData[CurrentPlayer].SetScore(LastGPinKnockdownCount);
             CheckForAchievements();
-            ScoreGoldenPins(text);
+            ScoreGoldenPins(frameState);
             // The result string from SetScore becomes the next state, and setState broadcasts it.
             // A method of that name, such as Strike, Spare, Continue or FrameOver, then runs as
             // the handler.
-            setState(text);
+            setState(frameState);
             // This clears the camera stamp, so the frame is scored once.
             camTimeComplete = -1f;
             StopBallRollingSound();
@@ -2621,10 +2621,10 @@ public class LevelController : MonoBehaviour
             // This clears the camera stamp so the camera path cannot score the same ball a second
             // time.
             camTimeComplete = -1f;
-            string text2 = PlayerData[CurrentPlayer].SetScore(LastGPinKnockdownCount);
+            string frameState = PlayerData[CurrentPlayer].SetScore(LastGPinKnockdownCount);
             CheckForAchievements();
-            ScoreGoldenPins(text2);
-            setState(text2);
+            ScoreGoldenPins(frameState);
+            setState(frameState);
             StopBallRollingSound();
             detectPinsOnUpdate = false;
         }
@@ -2646,9 +2646,9 @@ public class LevelController : MonoBehaviour
         }
         else
         {
-            Vector3 localScale2 = SpinPlate.transform.localScale;
-            localScale2.z = (65 - SpinBase.transform.localPosition.y) * -1;
-            SpinPlate.transform.localScale = localScale2;
+            Vector3 localScale = SpinPlate.transform.localScale;
+            localScale.z = (65 - SpinBase.transform.localPosition.y) * -1;
+            SpinPlate.transform.localScale = localScale;
         }
     }
 

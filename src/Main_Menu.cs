@@ -980,18 +980,18 @@ public class Main_Menu : MonoBehaviour
 		GPHighScore.Text = RuntimeServices.op_Addition("Highest GP Score: ", Regex.Replace(RuntimeServices.op_Addition(PlayerPrefs.GetInt("stGPHigh"), ""), "(\\d)(?=(\\d{3})+$)", "$1,"));
 		TotalStrikes.Text = RuntimeServices.op_Addition("Total Strikes: ", Regex.Replace(RuntimeServices.op_Addition(PlayerPrefs.GetInt("stStrikesTotal"), ""), "(\\d)(?=(\\d{3})+$)", "$1,"));
 		TotalSpares.Text = RuntimeServices.op_Addition("Total Spares: ", Regex.Replace(RuntimeServices.op_Addition(PlayerPrefs.GetInt("stSparesTotal"), ""), "(\\d)(?=(\\d{3})+$)", "$1,"));
-		float num1 = UnityScript.Lang.UnityBuiltins.parseFloat(PlayerPrefs.GetInt("stSplitTotal"));
-		float num2 = UnityScript.Lang.UnityBuiltins.parseFloat(PlayerPrefs.GetInt("stSplitPicksTotal"));
+		float splitTotal = UnityScript.Lang.UnityBuiltins.parseFloat(PlayerPrefs.GetInt("stSplitTotal"));
+		float splitPicks = UnityScript.Lang.UnityBuiltins.parseFloat(PlayerPrefs.GetInt("stSplitPicksTotal"));
 		// With no splits recorded, fixed text is shown instead of dividing by zero.
-		if (num1 == 0)
+		if (splitTotal == 0)
 		{
 			SplitPickups.Text = "Split Pickups: 0%  (0/0)";
 		}
 		else
 		{
 			// The split pickup rate is a truncated percentage: 7 pickups out of 9 splits gives 77.
-			int num3 = checked((int)(num2 / num1 * 100f));
-			SplitPickups.Text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Split Pickups: ", num3), "%  ("), num2), "/"), num1), ")");
+			int pickupPercent = checked((int)(splitPicks / splitTotal * 100f));
+			SplitPickups.Text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Split Pickups: ", pickupPercent), "%  ("), splitPicks), "/"), splitTotal), ")");
 		}
 	}
 	
