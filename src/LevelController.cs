@@ -1307,7 +1307,7 @@ public class LevelController : MonoBehaviour
         }
         iTween.Stop();
         // The reset sets the time scale back to the play speed of 2 after the replay ran at 1.
-        Time.timeScale = 2;
+        Time.timeScale = DefaultTimeScale;
         StopAllSounds();
         IntroMgr.StopAllCams();
         // Pins are only reset while someone still has frames left.
@@ -1452,7 +1452,7 @@ public class LevelController : MonoBehaviour
             HideRewardText();
         }
         GPSpinFactor = 0f;
-        Time.timeScale = 2;
+        Time.timeScale = DefaultTimeScale;
         if (ScoreCardLastText)
         {
             ScoreCardLastText.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -2036,7 +2036,7 @@ public class LevelController : MonoBehaviour
     public virtual void SkipTut()
     {
         PlayerPrefs.SetInt("TUTORIAL", 0);
-        Time.timeScale = 2;
+        Time.timeScale = DefaultTimeScale;
         IntroTransition();
         PlayMusic();
         setState("Intro");
@@ -2044,7 +2044,7 @@ public class LevelController : MonoBehaviour
 
     public virtual void ShowTut()
     {
-        Time.timeScale = 2;
+        Time.timeScale = DefaultTimeScale;
         IntroTransition();
         PlayMusic();
         setState("Intro");
@@ -2129,7 +2129,7 @@ public class LevelController : MonoBehaviour
         setState("ScoreCard");
         detectPinsOnUpdate = false;
         HideRewardText();
-        Time.timeScale = 2;
+        Time.timeScale = DefaultTimeScale;
         // When the transition camera ends, ResetFrameHelper runs and starts the next frame.
         TransitionMgr.SetCurrentCamera(-1f, gameObject, "ResetFrameHelper");
         PanelMgr.BringIn("Score_Panel");

@@ -528,9 +528,9 @@ public class PlayerController : MonoBehaviour
 			
 			BowlingBall.transform.position=new Vector3(BowlingBall.transform.position.x,BowlingBall.transform.position.y,mouseHit.point.z+BallDragOffset.z);
 			
-			// The ball's x only follows the pointer inside ±75, the same range the player may
-			// shuffle. Its z always follows.
-			if(mouseHit.point.x+BallDragOffset.x>=-75 && mouseHit.point.x+BallDragOffset.x<=75)
+			// The ball's x only follows the pointer inside ±MaxPlayerOffset, the same range the
+			// player may shuffle. Its z always follows.
+			if(mouseHit.point.x+BallDragOffset.x>=-MaxPlayerOffset && mouseHit.point.x+BallDragOffset.x<=MaxPlayerOffset)
 			{
 			BowlingBall.transform.position=new Vector3(mouseHit.point.x+BallDragOffset.x,BowlingBall.transform.position.y,BowlingBall.transform.position.z);
 			
