@@ -8,10 +8,9 @@ public class particleClick : MonoBehaviour
 
     public void OnMouseDown()
     {
-        var colliderOn = true;
         // A hidden object (after an earlier burst) ignores clicks, so each object bursts once
         // until its renderer is enabled again.
-        if (Input.GetMouseButton(0) && this.renderer.enabled == colliderOn)
+        if (Input.GetMouseButton(0) && this.renderer.enabled)
         {
 
             if (this.exactHit)
@@ -23,7 +22,7 @@ public class particleClick : MonoBehaviour
                 if (this.collider.Raycast(ray, out hit, 400))
                 {
                     // copy mesh of 3d to particle
-                    (particle.GetComponent(typeof(ParticleEmitter)) as ParticleEmitter).GetComponent<MeshFilter>().mesh = (this.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
+                    particle.GetComponent(typeof(ParticleEmitter)).GetComponent<MeshFilter>().mesh = (this.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
 
                     // proper scale
                     particle.transform.localScale = this.transform.localScale;
@@ -40,7 +39,7 @@ public class particleClick : MonoBehaviour
             else
             {
                 // copy mesh of 3d to particle
-                (particle.GetComponent(typeof(ParticleEmitter)) as ParticleEmitter).GetComponent<MeshFilter>().mesh = (this.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
+                particle.GetComponent(typeof(ParticleEmitter)).GetComponent<MeshFilter>().mesh = (this.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
 
                 // proper scale
                 particle.transform.localScale = this.transform.localScale;
