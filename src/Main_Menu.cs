@@ -651,7 +651,7 @@ public class Main_Menu : MonoBehaviour
 		// Level selected is purchased
 		if (PlayerPrefs.HasKey(RuntimeServices.op_Addition(LevelKeys[CurrentSelectedLevel], "Purchased")))
 		{
-			panel = LvlPanel.transform.parent.transform.Find("BowlBtn").gameObject;
+			panel = LvlPanel.transform.parent.Find("BowlBtn").gameObject;
 			panel.SetActiveRecursively(true);
 			UpsellObject.SetActiveRecursively(false);
 			panel = LvlPanel.transform.Find(lvlName).gameObject;
@@ -660,14 +660,14 @@ public class Main_Menu : MonoBehaviour
 				panel = panel.transform.Find(RuntimeServices.op_Addition(lvlName, "lock")).gameObject;
 				panel.renderer.enabled = false;
 			}
-			panel = LvlPanel.transform.parent.transform.Find("UnlockBtn").gameObject;
+			panel = LvlPanel.transform.parent.Find("UnlockBtn").gameObject;
 			panel.SetActiveRecursively(false);
 			LevelCostText.gameObject.SetActiveRecursively(false);
 			LevelCostText.Text = "";
 		}
 		else
 		{
-			panel = LvlPanel.transform.parent.transform.Find("BowlBtn").gameObject;
+			panel = LvlPanel.transform.parent.Find("BowlBtn").gameObject;
 			panel.SetActiveRecursively(false);
 			panel = LvlPanel.transform.Find(lvlName).gameObject;
 			if (panel.transform.Find(RuntimeServices.op_Addition(lvlName, "lock")))
@@ -680,12 +680,12 @@ public class Main_Menu : MonoBehaviour
 			if (PlayerPrefs.GetInt("gameFree") == 1 && CurrentSelectedLevel > 2)
 			{
 				UpsellObject.SetActiveRecursively(true);
-				LvlPanel.transform.parent.transform.Find("UnlockBtn").gameObject.SetActiveRecursively(false);
+				LvlPanel.transform.parent.Find("UnlockBtn").gameObject.SetActiveRecursively(false);
 			}			
 			else
 			{
 				UpsellObject.SetActiveRecursively(false);
-				panel = LvlPanel.transform.parent.transform.Find("UnlockBtn").gameObject;
+				panel = LvlPanel.transform.parent.Find("UnlockBtn").gameObject;
 				panel.SetActiveRecursively(true);
 			}
 			LevelCostText.gameObject.SetActiveRecursively(true);

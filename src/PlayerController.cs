@@ -321,8 +321,8 @@ public class PlayerController : MonoBehaviour
 		BallController TempBC = BowlingBall.GetComponent("BallController") as BallController;
 
 		//disable gravity on rigidbody until thrown
-		BowlingBall.GetComponent(typeof (Rigidbody)).rigidbody.useGravity = false;
-		BowlingBall.GetComponent(typeof (Rigidbody)).rigidbody.isKinematic = true;
+		BowlingBall.rigidbody.useGravity = false;
+		BowlingBall.rigidbody.isKinematic = true;
 		
 		//whole transition of balls
 		BowlingBall.gameObject.layer=8;

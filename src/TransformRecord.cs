@@ -166,9 +166,9 @@ public class TransformRecord : MonoBehaviour
         // The Rigidbody is made kinematic and ignores gravity and collisions so physics does not
         // fight the replayed transform; nothing here turns these back on.
         if (DisablePhysics && gameObject.GetComponent(typeof(Rigidbody))) {
-            GetComponent(typeof(Rigidbody)).rigidbody.useGravity = false;
-            GetComponent(typeof(Rigidbody)).rigidbody.isKinematic = true;
-            GetComponent(typeof(Rigidbody)).rigidbody.detectCollisions = false;
+            rigidbody.useGravity = false;
+            rigidbody.isKinematic = true;
+            rigidbody.detectCollisions = false;
         }
         ReplayIndex = ReplayStartIndex;
         Replaying = true;

@@ -41,7 +41,7 @@ public class stateClick : MonoBehaviour
                     // 0 out the collider, so it will no longer be hit
                     if (this.turnColliderOff)
                     {
-                        this.GetComponent(typeof(Collider)).collider.transform.localScale = new Vector3(0, 0, 0);
+                        this.collider.transform.localScale = new Vector3(0, 0, 0);
                     }
                 }
             }
@@ -62,7 +62,7 @@ public class stateClick : MonoBehaviour
                 // 0 out the collider, so it will no longer be hit
                 if (this.turnColliderOff)
                 {
-                    this.GetComponent(typeof(Collider)).collider.transform.localScale = new Vector3(0, 0, 0);
+                    this.collider.transform.localScale = new Vector3(0, 0, 0);
                 }
             }
         }
